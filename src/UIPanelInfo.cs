@@ -1,0 +1,27 @@
+[System.Serializable]
+public class UIPanelInfo : UnityEngine.ISerializationCallbackReceiver
+{
+  /// <summary>
+  /// Not serialized; rebuilt from panelTypeString after every deserialization.
+  /// </summary>
+  [System.NonSerialized]
+  public UIPanelType panelType;
+  public string panelTypeString;
+  public string path;
+
+  public UIPanelInfo()
+  {
+  }
+
+  public void OnAfterDeserialize()
+  {
+    // panelTypeString must exactly match a UIPanelType name. Enum.Parse throws on null or on an
+    // unknown name.
+    UIPanelType uiPanelType = (UIPanelType) System.Enum.Parse(typeof (UIPanelType), this.panelTypeString);
+    this.panelType = uiPanelType;
+  }
+
+  public void OnBeforeSerialize()
+  {
+  }
+}

@@ -1,0 +1,5 @@
+public class testserverData
+{
+    public string action = "AllUserGetRedPacket";
+    public string ID = "13000000000";
+}
