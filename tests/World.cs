@@ -14,14 +14,14 @@ using Xunit;
 /// </summary>
 public sealed class World : IDisposable
 {
-    public readonly GameServer Server;
+    public GameServer Server;
 
-    public World(Action beforeStart = null, bool build = true)
+    public World(Action<World> beforeStart = null, bool build = true)
     {
         SanNiuSignal.ITxClient old = TongXing.TxClient;
         if (old != null) old.CloseEngine();
         EngineLoop.Reset();
-        EngineLoop.Echo = false;
+        EngineLoop.Echo = Environment.GetEnvironmentVariable("CLIENT_TEST_ECHO") != null;
         Stubs.Activity.Reset();
         UICamera.pointerOnWidget = false;
         Application.Quitting = false;
@@ -33,7 +33,7 @@ public sealed class World : IDisposable
         settings.httpPort = Server.HttpPort;
         settings.socketPort = Server.SocketPort;
         Stubs.Settings.Current = settings;
-        if (beforeStart != null) beforeStart();
+        if (beforeStart != null) beforeStart(this);
         ResetStatics(typeof(Constant).Assembly);
         if (build) MainScene.Build();
     }
@@ -62,6 +62,22 @@ public sealed class World : IDisposable
         }
     }
 
+    /// <summary>The server stand-in comes back on the same ports.</summary>
+    public void Restart()
+    {
+        Server.Stop();
+        Server = GameServer.Start(Server.HttpPort, Server.SocketPort, Stubs.Settings.Current.serverData);
+    }
+
+    /// <summary>A login kept from an earlier run of the app.</summary>
+    public static void StoredLogin(World w)
+    {
+        PlayerPrefs.SetString(Constant.loginSuccess, "true");
+        PlayerPrefs.SetString(Constant.weixinOpenID, "wx-union-0001");
+        PlayerPrefs.SetString(Constant.nickName, "微信用户");
+        PlayerPrefs.SetString(Constant.giveType, "1");
+    }
+
     public void Dispose()
     {
         if (TongXing.TxClient != null) TongXing.TxClient.CloseEngine();
@@ -74,8 +90,8 @@ public sealed class World : IDisposable
     public static GameObject Find(string nameOrPath) { return GameObject.Find(nameOrPath); }
     public static T Panel<T>() where T : UnityEngine.Object { return UnityEngine.Object.FindObjectOfType<T>(); }
 
-    /// <summary>A tap on the widget; false when it cannot be tapped.</summary>
-    public static bool Click(string nameOrPath) { return UICamera.Click(GameObject.Find(nameOrPath)); }
+    /// <summary>A tap on the widget a frame later, as a finger comes after the screen; false when it cannot be tapped.</summary>
+    public static bool Click(string nameOrPath) { EngineLoop.Frame(0.05f); return UICamera.Click(GameObject.Find(nameOrPath)); }
     public static void Type(string nameOrPath, string text) { GameObject.Find(nameOrPath).GetComponent<UIInput>().value = text; }
     public static string Label(string nameOrPath) { GameObject g = GameObject.Find(nameOrPath); return g == null ? null : g.GetComponent<UILabel>().text; }
 

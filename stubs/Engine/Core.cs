@@ -165,23 +165,22 @@ namespace UnityEngine
             return default(T);
         }
 
-        /// <summary>Finds an active object by name, or by path from a root when the name holds '/'.</summary>
+        /// <summary>Finds the newest active object by name, or by path: "/A/B" from a root, "A/B" from any A.</summary>
         public static GameObject Find(string name)
         {
-            if (name.Contains("/"))
-            {
-                string[] parts = name.TrimStart('/').Split(new[] { '/' }, 2);
-                foreach (GameObject root in EngineLoop.Roots())
-                {
-                    if (root.name != parts[0] || !root.activeInHierarchy) continue;
-                    Transform t = root.transform.Find(parts[1]);
-                    if (t != null && t.gameObject.activeInHierarchy) return t.gameObject;
-                }
-                return null;
-            }
+            string[] parts = name.TrimStart('/').Split(new[] { '/' }, 2);
             GameObject found = null;
             foreach (GameObject g in EngineLoop.AllObjects())
-                if (g.name == name && g.activeInHierarchy && (found == null || g.id > found.id)) found = g;
+            {
+                if (g.name != parts[0] || !g.activeInHierarchy || (name.StartsWith("/") && g.transform.parent != null)) continue;
+                GameObject hit = g;
+                if (parts.Length > 1)
+                {
+                    Transform t = g.transform.FindPath(parts[1], false);
+                    hit = t != null && t.gameObject.activeInHierarchy ? t.gameObject : null;
+                }
+                if (hit != null && (found == null || hit.id > found.id)) found = hit;
+            }
             return found;
         }
         public static GameObject FindWithTag(string tag) { return EngineLoop.AllObjects().FirstOrDefault(g => g.tag == tag && g.activeInHierarchy); }
@@ -440,7 +439,8 @@ namespace UnityEngine
         }
 
         /// <summary>Finds a descendant by path; under a placeholder a missing child is created.</summary>
-        public Transform Find(string path)
+        public Transform Find(string path) { return FindPath(path, true); }
+        internal Transform FindPath(string path, bool create)
         {
             Transform t = this;
             foreach (string part in path.Split('/'))
@@ -448,7 +448,7 @@ namespace UnityEngine
                 Transform next = t.children.FirstOrDefault(c => c.gameObject.name == part && !c.destroyed && !c.gameObject.destroyed);
                 if (next == null)
                 {
-                    if (!t.gameObject.isPlaceholder) return null;
+                    if (!t.gameObject.isPlaceholder || !create) return null;
                     GameObject g = new GameObject(part, true) { isPlaceholder = true };
                     g.transform._parent = t; t.children.Add(g.transform);
                     if (!t.gameObject.isAsset) g.Activate();
