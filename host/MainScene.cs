@@ -26,7 +26,7 @@ public static class MainScene
         GameObject cam = Make("Main Camera", null, typeof(Camera), typeof(GyroCtrl), typeof(EasyAR.RenderCameraBehaviour));
         cam.tag = "MainCamera";
         GameObject bow = Make("gongjian", cam.transform, typeof(Animation), typeof(Test_AnimSeek));
-        bow.transform.localPosition = new Vector3(0, -0.5f, 2f);
+        bow.transform.localPosition = new Vector3(0, 0, 2f);
         GameObject grip = Make("bow", bow.transform, typeof(BoxCollider));
         grip.GetComponent<BoxCollider>().size = new Vector3(1.2f, 1.2f, 0.5f);
         GameObject arrow = Make("jianObj", bow.transform);

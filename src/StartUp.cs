@@ -178,7 +178,7 @@ public class StartUp : MonoBehaviour
         if (FindObjectOfType<UIGuidePanel>() == null && FindObjectOfType<UIUserInfoPanel>() == null && FindObjectOfType<UISharedPanel>() == null &&
             FindObjectOfType<UIUserMoneyRedPacketPanel>() == null && FindObjectOfType<UIMerchantDataPanel>() == null &&
             FindObjectOfType<UIGamePanel>() == null && FindObjectOfType<UINearbyMerchantPanel>() == null &&
-            FindObjectOfType<UIApplyMerchantPanel>() == null && FindObjectOfType<UILoginPanel>() == null)
+            FindObjectOfType<UIApplyMerchantPanel>() == null && FindObjectOfType<UILoginPanel>() == null && FindObjectOfType<UIMainPanel>() == null)
         {
             OnOpenAMap();
         }
@@ -273,7 +273,7 @@ public class StartUp : MonoBehaviour
             {
                 _panel.enterUIMain();
             }
-            else
+            else if (FindObjectOfType<UIMainPanel>() == null)
             {
                 OnOpenAMap();
             }

@@ -589,6 +589,7 @@ public class UIMainPanel : BasePanel {
             Constant.isPublicRedPacket = true;
             
             DistanceMerchant();
+            Constant.isLoadCurrentMerchantRedPacketInfo = true;
             UILoadingPanel.Init.Hide();
             UIManager.Instance.PopPanel();
             UIManager.Instance.PushPanel(UIPanelType.UIGamePanel);

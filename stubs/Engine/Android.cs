@@ -3,6 +3,7 @@
 // stubs/settings.json the way the phone would, through UnitySendMessage on the loop's thread.
 using System;
 using System.Globalization;
+using System.Linq;
 using System.Net.Http;
 using System.Reflection;
 using UnityEngine;
@@ -18,7 +19,7 @@ namespace UnityEngine
         public T Call<T>(string method, params object[] args) { return (T)Convert.ChangeType(Invoke(method, args), typeof(T), CultureInfo.InvariantCulture); }
         object Invoke(string method, object[] args)
         {
-            MethodInfo m = target?.GetType().GetMethod(method);
+            MethodInfo m = target?.GetType().GetMethods().FirstOrDefault(x => x.Name == method && x.GetParameters().Length == args.Length);
             if (m == null) throw new Exception("AndroidJavaException: java.lang.NoSuchMethodError: " + method);
             ParameterInfo[] ps = m.GetParameters();
             object[] conv = new object[ps.Length];
@@ -91,6 +92,7 @@ namespace Stubs
             LastMap = markers;
             EngineLoop.Print("OpenAMap " + distance + " " + isSelectCoordinate + " " + markers);
         }
+        public void OpenAMap(string markers, int type) { OpenAMap(markers, type, 0, 0); }
         public void OpenCamera(string picType, string openType)
         {
             EngineLoop.Print("OpenCamera " + picType + " " + openType);

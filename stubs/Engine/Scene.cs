@@ -71,6 +71,7 @@ namespace UnityEngine
     public class SkinnedMeshRenderer : Renderer { }
     public class Material { public Color color = Color.white; public Texture mainTexture; }
 
+    /// <summary>As in Unity, a ray that starts inside a collider does not hit it.</summary>
     public class Collider : Behaviour
     {
         public Vector3 center;
@@ -85,6 +86,7 @@ namespace UnityEngine
             Vector3 d = transform.InverseTransformPoint(ray.origin + ray.direction) - center - o;
             distance = 0;
             float tmin = 0, tmax = float.MaxValue;
+            if (Math.Abs(o.x) < size.x / 2 && Math.Abs(o.y) < size.y / 2 && Math.Abs(o.z) < size.z / 2) return false;
             for (int i = 0; i < 3; i++)
             {
                 float half = size[i] / 2, oi = o[i], di = d[i];
@@ -107,7 +109,7 @@ namespace UnityEngine
             Vector3 c = transform.TransformPoint(center), oc = c - ray.origin;
             float t = Vector3.Dot(oc, ray.direction), d2 = oc.sqrMagnitude - t * t;
             distance = 0;
-            if (d2 > r * r) return false;
+            if (d2 > r * r || oc.sqrMagnitude < r * r) return false;
             float th = (float)Math.Sqrt(r * r - d2);
             distance = t - th >= 0 ? t - th : t + th;
             return distance >= 0;
