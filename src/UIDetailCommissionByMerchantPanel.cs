@@ -83,7 +83,7 @@ public class UIDetailCommissionByMerchantPanel : BasePanel
 
 	private void OnDestroyMember ()
 	{
-		for (int i = 0; i < Constant._getUserSubLevelList.Count; i++) {
+		for (int i = 0; i < Constant._getDetailCommissionByMerchant.Count; i++) {
 			Destroy (parent.GetChild (i).gameObject);
 		}
 	}

@@ -178,7 +178,7 @@ public class HuntTests
             Assert.True(Click("tryBtn"));
             Assert.True(Until(() => Find("hongbao") != null));
             Assert.True(Constant.isPublicRedPacket);
-            Assert.Equal(new[] { "R5001", "R5002" }, Constant._merchantRedPacketdInfo.Select(r => r.redSn).OrderBy(s => s));
+            Assert.Equal(new[] { "5001", "5002" }, Constant._merchantRedPacketdInfo.Select(r => r.redSn).OrderBy(s => s));
             Shoot();
             Assert.True(Until(() => Panel<UIShowMerchantInfoPanel>() != null, 10));
             Assert.True(w.Server.data.packets.Single(p => p.sn == Constant.currentRedPacketInfo.redSn).claimedBy == "wx-union-0001");

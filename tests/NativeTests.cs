@@ -90,11 +90,11 @@ public class NativeTests
             Assert.True(Until(() => Constant._merchantRedPacketdInfo.Count == 3));
             using (var other = new TcpClient("127.0.0.1", w.Server.SocketPort))
             {
-                byte[] body = System.Text.Encoding.UTF8.GetBytes("{\"action\":\"ReduceRedPacket\",\"RedPacketID\":\"R1001\",\"UserId\":\"user-0003\",\"NickName\":\"x\"}");
+                byte[] body = System.Text.Encoding.UTF8.GetBytes("{\"action\":\"ReduceRedPacket\",\"RedPacketID\":\"1001\",\"UserId\":\"user-0003\",\"NickName\":\"x\"}");
                 other.GetStream().Write(new byte[] { 0, 0, (byte)(body.Length >> 8), (byte)body.Length }.Concat(body).ToArray());
                 Assert.True(Until(() => Constant._merchantRedPacketdInfo.Count == 2));
             }
-            Assert.DoesNotContain(Constant._merchantRedPacketdInfo, r => r.redSn == "R1001");
+            Assert.DoesNotContain(Constant._merchantRedPacketdInfo, r => r.redSn == "1001");
 
             int port = w.Server.SocketPort, http = w.Server.HttpPort;
             w.Server.Stop();

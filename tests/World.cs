@@ -76,6 +76,7 @@ public sealed class World : IDisposable
         PlayerPrefs.SetString(Constant.weixinOpenID, "wx-union-0001");
         PlayerPrefs.SetString(Constant.nickName, "微信用户");
         PlayerPrefs.SetString(Constant.giveType, "1");
+        PlayerPrefs.SetString(Constant.headImageUrl, "http://avatar.example/head/wx-union-0001");
     }
 
     public void Dispose()

@@ -106,7 +106,7 @@ namespace Stubs
             System.Threading.Tasks.Task.Run(async () =>
             {
                 using (var c = new HttpClient())
-                    await c.PostAsync(Settings.Current.HttpBase + "/pay/notify", new FormUrlEncodedContent(new[] { new System.Collections.Generic.KeyValuePair<string, string>("prepayid", prepayid) }));
+                    await c.PostAsync(Settings.Current.HttpBase + "/pay.weixin.example/pay/notify", new FormUrlEncodedContent(new[] { new System.Collections.Generic.KeyValuePair<string, string>("prepayid", prepayid) }));
                 Native.Post("RecivierManager", "Recivier_AppPayCallback", "0");
             });
         }

@@ -70,7 +70,8 @@ namespace cn.sharesdk.unity3d
         }
         public void ShowPlatformList(PlatformType[] platforms, ShareContent content, int x, int y)
         {
-            EngineLoop.Print("ShareSDK share " + MiniJSON.jsonEncode(content.GetShareParamsStr()));
+            Hashtable f = content.GetShareParamsStr();
+            EngineLoop.Print("ShareSDK share " + f["title"] + " " + f["url"]);
             Answer(shareHandler, PlatformType.WeChat, new Hashtable { { "shared", true } });
         }
         public void GetFriendList(PlatformType type, int count, int page) { Answer(getFriendsHandler, type, new Hashtable { { "users", new ArrayList() } }); }

@@ -333,7 +333,13 @@ namespace Stubs.Server
                 {
                     if (images.TryGetValue(path, out byte[] img) || page.EndsWith(".jpg") || page.EndsWith(".png") || host == "avatar.example")
                     { answer = img ?? Blank(); type = "image/png"; }
-                    else if (page.ToLowerInvariant() == "api/qrcode/code") { answer = QrPng(q["text"]); type = "image/png"; }
+                    else if (page.ToLowerInvariant() == "api/qrcode/code")
+                    {
+                        string key = "images.example/qr/" + (++nextId) + ".png";
+                        images[key] = QrPng(q["text"]);
+                        answer = Encoding.UTF8.GetBytes("<html><body><img src=\"//" + key + "\" alt=\"qrcode\"></body></html>");
+                        type = "text/html";
+                    }
                     else answer = Encoding.UTF8.GetBytes(Page(page.ToLowerInvariant(), q, body));
                 }
             }
@@ -370,7 +376,7 @@ namespace Stubs.Server
                         if (o == null || o.paid) return Json("id", "-1", "msg", "no such order");
                         o.paid = true;
                         User u = FindUser(o.user);
-                        if (o.action == "AppPay" && u != null) { u.props += o.propCount; AddTrade(u.openid, "购买道具", o.money); }
+                        if (o.action == "AppPay" && u != null) { u.props += o.propCount; AddTrade(u.openid, "3", o.money); }
                         return Json("id", "100", "msg", "paid");
                     }
                 case "appmanage/getuserinfo":
@@ -422,7 +428,7 @@ namespace Stubs.Server
                         var rows = data.trades.Where(t => t.user == Q(q, "userId")).ToList();
                         if (rows.Count == 0) return Json("success", false, "msg", "no trades");
                         var d = new JsonData(); d["success"] = true;
-                        d["Data"] = Arr(rows.Select(t => Obj("PayType", t.payType, "Amount", Money(t.amount), "CreateTime", t.time)));
+                        d["Data"] = Arr(rows.Select(t => Obj("PayType", t.payType, "Amount", Money(t.amount), "CreateTime", "/Date(" + t.time + ")/")));
                         return d.ToJson();
                     }
             }
@@ -459,7 +465,7 @@ namespace Stubs.Server
                         if (u == null || !double.TryParse(cash, NumberStyles.Float, CultureInfo.InvariantCulture, out double money) || money <= 0 || money > u.balance)
                             return Json("id", "102", "msg", "余额不足");
                         u.balance -= money; u.withdrawn += money;
-                        AddTrade(u.openid, "提现", money);
+                        AddTrade(u.openid, "1", money);
                         return Json("id", "100", "msg", "提现成功");
                     }
                 case "AppPay":
@@ -487,11 +493,11 @@ namespace Stubs.Server
                 Order o = orders.FirstOrDefault(z => z.paid && z.user == owner && z.action == payAction && Math.Abs(z.money - total) < 0.001);
                 if (o == null) return Json("success", false, "msg", "未支付");
                 orders.Remove(o);
-                AddTrade(owner, "发红包", total);
+                AddTrade(owner, "2", total);
             }
             string picKey = "images.example/red/" + (++nextId) + ".jpg";
             images[picKey] = Convert.FromBase64String(Encoding.UTF8.GetString(pic));
-            long created = (long)(Now.ToUniversalTime() - new DateTime(1970, 1, 1)).TotalMilliseconds;
+            long created = Millis();
             double each = Math.Floor(total / n * 100) / 100, left = total;
             for (int i = 0; i < n; i++)
             {
@@ -499,16 +505,18 @@ namespace Stubs.Server
                 left -= m;
                 data.packets.Add(new Packet
                 {
-                    sn = "R" + (++nextSn), owner = owner, ownerType = ownerType, ownerName = name, isMoney = isMoney, money = m,
+                    sn = (++nextSn).ToString(), owner = owner, ownerType = ownerType, ownerName = name, isMoney = isMoney, money = m,
                     instruction = isMoney == 1 ? Money(m) + "元现金红包" : instruction, remark = remark, pic = picKey, giveType = giveType == "" ? "0" : giveType,
                     city = city, positionX = x, positionY = y, createTime = created.ToString()
                 });
             }
             return Json("success", true, "msg", "ok");
         }
+        long Millis() { return (long)(Now.ToUniversalTime() - new DateTime(1970, 1, 1)).TotalMilliseconds; }
+        /// <summary>Trade types: 1 cash-out, 2 packets sent, 3 arrows bought; time in ms since 1970.</summary>
         void AddTrade(string user, string type, double amount)
         {
-            data.trades.Add(new Trade { user = user, payType = type, amount = amount, time = Now.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture) });
+            data.trades.Add(new Trade { user = user, payType = type, amount = amount, time = Millis().ToString() });
         }
 
         static byte[] Png(byte[] rgba, int w, int h)
