@@ -54,6 +54,7 @@ public static class MainScene
             Make("GameManager", null, typeof(QRCodeManager)),
             Make("PlayerDataOperator", null, typeof(PlayerDataOperator)),
         };
+        managers[8].GetComponent<QRCodeManager>().enabled = false;
         uiRoot.SetActive(true);
         easyAR.SetActive(true);
         cam.SetActive(true);

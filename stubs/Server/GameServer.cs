@@ -57,7 +57,7 @@ namespace Stubs.Server
         public readonly List<Order> orders = new List<Order>();
         public readonly List<string> claims = new List<string>();
         public readonly Dictionary<string, string> smsCodes = new Dictionary<string, string>();
-        readonly Dictionary<string, byte[]> images = new Dictionary<string, byte[]>();
+        public readonly Dictionary<string, byte[]> images = new Dictionary<string, byte[]>();
         readonly List<Stream> clients = new List<Stream>();
         public readonly List<string> received = new List<string>();
         public string offeredVersion = "1.0";
@@ -333,6 +333,7 @@ namespace Stubs.Server
                 {
                     if (images.TryGetValue(path, out byte[] img) || page.EndsWith(".jpg") || page.EndsWith(".png") || host == "avatar.example")
                     { answer = img ?? Blank(); type = "image/png"; }
+                    else if (page.ToLowerInvariant() == "ajax/getqrcode.ashx") { answer = QrPng(q["payurl"]); type = "image/png"; }
                     else if (page.ToLowerInvariant() == "api/qrcode/code")
                     {
                         string key = "images.example/qr/" + (++nextId) + ".png";
@@ -419,8 +420,8 @@ namespace Stubs.Server
                         var rows = data.packets.Where(p => p.owner == owner && (sn == "" || p.sn == sn)).Skip((index - 1) * size).Take(size).ToList();
                         if (rows.Count == 0) return Json("success", false, "msg", sn == "" ? "没有更多数据" : "没有找到红包");
                         var d = new JsonData(); d["success"] = true;
-                        d["Data"] = Arr(rows.Select(p => Obj("SN", p.sn, "Instruction", p.instruction, "IsMoneyString", p.isMoney == 1 ? "现金" : "优惠券",
-                            "RedTypeSting", p.state.ToString(), "CreateTime", "/Date(" + p.createTime + ")/")));
+                        d["Data"] = Arr(rows.Select(p => Obj("SN", p.sn, "Instruction", p.instruction, "IsMoneyString", p.isMoney == 1 ? "是" : "否",
+                            "RedTypeSting", new[] { "", "未领取", "已领取", "已使用", "已删除" }[p.state], "CreateTime", "/Date(" + p.createTime + ")/")));
                         return d.ToJson();
                     }
                 case "appmanage/getusertradedetail":
