@@ -322,6 +322,7 @@ public class RecivierManager : MonoBehaviour
                 re.redType = jsonObj["redItem"][i]["redType"].ToString();
                 re.msg = jsonObj["redItem"][i]["remark"].ToString();
                 re.picUrl = jsonObj["redItem"][i]["picUrl"].ToString();
+                re.useDate = jsonObj["redItem"][i]["useDate"].ToString();
                 Constant._GetUserRedPacket.Add(re);
             }
             Constant.isLoadGetUserRedPacketFinish = true;

@@ -264,7 +264,7 @@ public class StartUp : MonoBehaviour
             times = 0;
             enterMap();
         }
-        if (Constant.isLoadCurrentCityMerchantRedPacket)
+        if (Constant.isLoadCurrentCityMerchantRedPacket && FindObjectOfType<UIMainPanel>() == null)
         {
             Constant.isLoadCurrentCityMerchantRedPacket = false;
             //当前城市商户列表加载成功
@@ -273,7 +273,7 @@ public class StartUp : MonoBehaviour
             {
                 _panel.enterUIMain();
             }
-            else if (FindObjectOfType<UIMainPanel>() == null)
+            else
             {
                 OnOpenAMap();
             }

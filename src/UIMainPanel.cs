@@ -590,6 +590,7 @@ public class UIMainPanel : BasePanel {
             
             DistanceMerchant();
             Constant.isLoadCurrentMerchantRedPacketInfo = true;
+            Constant.isLoadCurrentCityMerchantRedPacket = false;
             UILoadingPanel.Init.Hide();
             UIManager.Instance.PopPanel();
             UIManager.Instance.PushPanel(UIPanelType.UIGamePanel);

@@ -44,5 +44,6 @@ public enum UIPanelType
     UIFindRedPacketSNPanel,
 
     //商家兑换码提示
-    UITipsMerchantRedSN
+    UITipsMerchantRedSN,
+    UIShowRedPacketPanel
 }

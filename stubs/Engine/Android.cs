@@ -93,6 +93,7 @@ namespace Stubs
             EngineLoop.Print("OpenAMap " + distance + " " + isSelectCoordinate + " " + markers);
         }
         public void OpenAMap(string markers, int type) { OpenAMap(markers, type, 0, 0); }
+        public void sendMsg(int i) { EngineLoop.Print("sendMsg " + i); }
         public void OpenCamera(string picType, string openType)
         {
             EngineLoop.Print("OpenCamera " + picType + " " + openType);

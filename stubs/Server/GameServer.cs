@@ -30,7 +30,7 @@ namespace Stubs.Server
     public class Packet
     {
         public string sn = "", owner = "", ownerName = "", instruction = "", remark = "", pic = "", giveType = "0";
-        public string city = "", positionX = "", positionY = "", claimedBy = "", createTime = "";
+        public string city = "", positionX = "", positionY = "", claimedBy = "", createTime = "", useDate = "";
         public int ownerType = 1, isMoney = 1, state = 1;
         public double money;
         public bool pub;
@@ -75,6 +75,7 @@ namespace Stubs.Server
         public static GameServer Start(int httpPort, int socketPort, string dataFile)
         {
             var s = new GameServer { data = JsonMapper.ToObject<Data>(File.ReadAllText(dataFile)) };
+            s.claims.AddRange(s.data.packets.Where(p => p.claimedBy != "").Select(p => p.sn));
             s.tcp = new TcpListener(IPAddress.Loopback, socketPort);
             s.tcp.Start();
             s.SocketPort = ((IPEndPoint)s.tcp.LocalEndpoint).Port;
@@ -217,7 +218,7 @@ namespace Stubs.Server
                         Merchant x = MerchantOf(p) ?? new Merchant { name = p.ownerName };
                         return Obj("redSn", p.sn, "isMoney", p.isMoney, "redMoney", Money(p.money), "instruction", p.instruction,
                             "merchantPhone", x.phone, "receiveState", p.state == 3 ? 2 : 1, "merchantName", x.name, "merchantAddress", x.address,
-                            "merchantCode", x.code, "redType", p.ownerType == 2 ? "3" : p.isMoney == 1 ? "1" : "2", "remark", p.remark, "picUrl", p.pic);
+                            "merchantCode", x.code, "redType", p.ownerType == 2 ? "3" : p.isMoney == 1 ? "1" : "2", "remark", p.remark, "picUrl", p.pic, "useDate", p.useDate);
                     }));
                     break;
                 case "ChangeRed":
