@@ -139,6 +139,7 @@ public static class Commands
         UITexture tex = g.GetComponents<UITexture>().FirstOrDefault(); if (tex != null && tex.mainTexture != null) info += " texture=" + tex.mainTexture.width + "x" + tex.mainTexture.height;
         UIInput input = g.GetComponents<UIInput>().FirstOrDefault(); if (input != null) info += " input=" + input.value;
         Collider c = g.GetComponents<Collider>().FirstOrDefault(); if (c != null && !c.enabled) info += " (collider off)";
+        UIRect rect = g.GetComponents<UIRect>().FirstOrDefault(); if (rect != null && rect.alpha < 1) info += " alpha=" + rect.alpha.ToString("0.##");
         sb.Append(' ', depth * 2).Append(g.name).Append(info).Append('\n');
         foreach (Transform ch in t) Describe(ch, depth + 1, sb);
     }
