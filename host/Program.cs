@@ -73,12 +73,12 @@ public static class Commands
                 }
             case "push": UIManager.Instance.PushPanel((UIPanelType)Enum.Parse(typeof(UIPanelType), rest)); break;
             case "key": Input.PressKey(KeyCode.Escape); break;
-            case "turn": Turn(float.Parse(w[1]), float.Parse(w[2].Split(' ')[0])); break;
+            case "turn": Turn(Number(w[1]), Number(w[2].Split(' ')[0])); break;
             case "aim": Aim(Find(rest)); break;
             case "touch":
                 {
                     string[] s = rest.Split(' ');
-                    Touch(s[0] == "down", new Vector3(float.Parse(s[1]), float.Parse(s[2]), 0));
+                    Touch(s[0] == "down", new Vector3(Number(s[1]), Number(s[2]), 0));
                     break;
                 }
             case "tap":
@@ -91,13 +91,15 @@ public static class Commands
                     break;
                 }
             case "qr": foreach (EasyAR.ARCameraBaseBehaviour c in UnityEngine.Object.FindObjectsOfType<EasyAR.ARCameraBaseBehaviour>()) c.See(rest); break;
-            case "wait": return float.Parse(rest, System.Globalization.CultureInfo.InvariantCulture);
+            case "wait": return Number(rest);
             case "show": Console.WriteLine(Show()); break;
             case "quit": Application.Quitting = true; break;
             default: Console.WriteLine("unknown command: " + w[0]); break;
         }
         return 0;
     }
+
+    static float Number(string s) { return float.Parse(s, System.Globalization.CultureInfo.InvariantCulture); }
 
     /// <summary>A bare name is the newest active object of that name; a path starts at a root.</summary>
     public static GameObject Find(string nameOrPath) { return GameObject.Find(nameOrPath); }

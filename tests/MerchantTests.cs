@@ -235,7 +235,7 @@ public class MerchantTests
             Assert.True(Click("merchantInfoBtn"));
             Assert.True(Click("InquireRedPacketBtn"));
             Assert.True(Until(() => Find("AllInquireRedPacketItem(Clone)") != null));
-            Assert.Single(Object.FindObjectsOfType<Transform>().Where(t => t.name == "AllInquireRedPacketItem(Clone)"));
+            Assert.Single(Object.FindObjectsOfType<Transform>(), t => t.name == "AllInquireRedPacketItem(Clone)");
             Assert.Equal("5", Label("AllInquireRedPacketItem(Clone)/NotReceive"));
             Assert.Equal(Util.NewDateTime(1765700000000).ToString("yyyy-MM-dd HH:mm:ss"), Label("AllInquireRedPacketItem(Clone)/createTime"));
             Assert.True(Click("downPage"));

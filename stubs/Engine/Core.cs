@@ -244,7 +244,7 @@ namespace UnityEngine
             for (Type t = src.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(Component); t = t.BaseType)
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if (f.IsNotSerialized || f.IsInitOnly) continue;
+                    if ((f.Attributes & FieldAttributes.NotSerialized) != 0 || f.IsInitOnly) continue;
                     object v = f.GetValue(src);
                     if (v is Object o && o != null && map.TryGetValue(o, out Object mapped)) v = mapped;
                     f.SetValue(dst, v);
