@@ -41,6 +41,7 @@ public class StartTests
             Assert.True(Until(() => Panel<UIReconnectPanel>() != null && Find("UIReconnectPanel(Clone)").transform.localScale == Vector3.one));
             Assert.Equal("login", UIReconnectPanel.sendMsg);
             w.Restart();
+            Assert.True(Until(() => Constant.isStartServerSuccess));
             Assert.True(Click("sureBtn"));
             UntilMap();
             Assert.Equal("10001", PlayerPrefs.GetString(Constant.userID));

@@ -101,5 +101,5 @@ public sealed class World : IDisposable
     public static bool Printed(string start) { lock (EngineLoop.Printed) return EngineLoop.Printed.Any(l => l.StartsWith(start)); }
 
     /// <summary>The start until the guide panel is gone and the native map shows the city's markers.</summary>
-    public static void UntilMap() { Assert.True(Until(() => Stubs.Activity.LastMap != null && GameObject.Find("UIGuidePanel(Clone)") == null)); }
+    public static void UntilMap() { Assert.True(Until(() => Stubs.Activity.LastMap != null && GameObject.Find("UIGuidePanel(Clone)") == null, 30)); }
 }

@@ -10,9 +10,6 @@ namespace UnityEngine
 {
     [AttributeUsage(AttributeTargets.Field)] public class HideInInspector : Attribute { }
     [AttributeUsage(AttributeTargets.Field)] public class SerializeField : Attribute { }
-    [AttributeUsage(AttributeTargets.Field)] public class HeaderAttribute : Attribute { public HeaderAttribute(string h) { } }
-    [AttributeUsage(AttributeTargets.Field)] public class RangeAttribute : Attribute { public RangeAttribute(float a, float b) { } }
-    [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)] public class RequireComponent : Attribute { public RequireComponent(Type t) { } }
     public interface ISerializationCallbackReceiver { void OnBeforeSerialize(); void OnAfterDeserialize(); }
     public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
 
@@ -23,7 +20,6 @@ namespace UnityEngine
         internal bool destroyed;
         string _name = "";
         public virtual string name { get { return _name; } set { _name = value; } }
-        public int GetInstanceID() { return id; }
         public override string ToString() { return name; }
         public override bool Equals(object o) { return ReferenceEquals(this, o) || (o is Object x && x == this); }
         public override int GetHashCode() { return id; }
@@ -85,7 +81,6 @@ namespace UnityEngine
         /// <summary>Blank prefab (missing art): Find creates children, GetComponent adds what is asked.</summary>
         public bool isPlaceholder;
         public string tag = "Untagged";
-        public int layer;
 
         public GameObject() : this("New Game Object") { }
         public GameObject(string name, params Type[] types) : this(name, false)
@@ -140,30 +135,6 @@ namespace UnityEngine
             return null;
         }
         public T[] GetComponents<T>() { return components.Where(c => !c.destroyed).OfType<T>().ToArray(); }
-        public Component GetComponent(string type)
-        {
-            foreach (Component c in components) if (!c.destroyed && c.GetType().Name == type) return c;
-            return null;
-        }
-        public T GetComponentInChildren<T>(bool includeInactive = false) { return GetComponentsInChildren<T>(includeInactive).FirstOrDefault(); }
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false)
-        {
-            var list = new List<T>();
-            Collect(transform, list, includeInactive);
-            return list.ToArray();
-        }
-        static void Collect<T>(Transform t, List<T> list, bool inactive)
-        {
-            if (!inactive && !t.gameObject.activeInHierarchy) return;
-            foreach (Component c in t.gameObject.components) if (c is T x && !c.destroyed) list.Add(x);
-            foreach (Transform ch in t.children) Collect(ch, list, inactive);
-        }
-        public T GetComponentInParent<T>()
-        {
-            for (Transform t = transform; t != null; t = t.parent)
-                foreach (Component c in t.gameObject.components) if (c is T x) return x;
-            return default(T);
-        }
 
         /// <summary>Finds the newest active object by name, or by path: "/A/B" from a root, "A/B" from any A.</summary>
         public static GameObject Find(string name)
@@ -183,8 +154,6 @@ namespace UnityEngine
             }
             return found;
         }
-        public static GameObject FindWithTag(string tag) { return EngineLoop.AllObjects().FirstOrDefault(g => g.tag == tag && g.activeInHierarchy); }
-        public static GameObject FindGameObjectWithTag(string tag) { return FindWithTag(tag); }
 
         public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
         {
@@ -220,7 +189,6 @@ namespace UnityEngine
             var g = new GameObject(src.name + (map.Count == 0 ? "(Clone)" : ""), true);
             g._activeSelf = src._activeSelf;
             g.isPlaceholder = src.isPlaceholder;
-            g.tag = src.tag; g.layer = src.layer;
             map[src] = g; map[src.transform] = g.transform;
             foreach (Component c in src.components)
             {
@@ -244,7 +212,7 @@ namespace UnityEngine
             for (Type t = src.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(Component); t = t.BaseType)
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if ((f.Attributes & FieldAttributes.NotSerialized) != 0 || f.IsInitOnly) continue;
+                    if (f.IsDefined(typeof(NonSerializedAttribute)) || f.IsInitOnly) continue;
                     object v = f.GetValue(src);
                     if (v is Object o && o != null && map.TryGetValue(o, out Object mapped)) v = mapped;
                     f.SetValue(dst, v);
@@ -274,9 +242,6 @@ namespace UnityEngine
         public string tag { get { return gameObject.tag; } set { gameObject.tag = value; } }
         public T GetComponent<T>() { return gameObject.GetComponent<T>(); }
         public Component GetComponent(Type t) { return gameObject.GetComponent(t); }
-        public T GetComponentInChildren<T>(bool includeInactive = false) { return gameObject.GetComponentInChildren<T>(includeInactive); }
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return gameObject.GetComponentsInChildren<T>(includeInactive); }
-        public T GetComponentInParent<T>() { return gameObject.GetComponentInParent<T>(); }
         public void SendMessage(string methodName, object value = null) { gameObject.SendMessage(methodName, value); }
     }
 
@@ -314,29 +279,18 @@ namespace UnityEngine
             }
             return EngineLoop.StartCoroutine(this, routine);
         }
-        public Coroutine StartCoroutine(string methodName)
-        {
-            MethodInfo m = EngineLoop.FindMethod(GetType(), methodName);
-            return StartCoroutine((IEnumerator)m.Invoke(this, null));
-        }
         public void StopCoroutine(Coroutine routine) { if (routine != null) EngineLoop.StopCoroutines(this, c => c == routine); }
         public void StopCoroutine(IEnumerator routine) { EngineLoop.StopCoroutines(this, c => c.Root == routine); }
-        public void StopCoroutine(string methodName) { EngineLoop.StopCoroutines(this, c => c.Method == methodName); }
-        public void StopAllCoroutines() { EngineLoop.StopCoroutines(this, null); }
 
         public void Invoke(string methodName, float time) { EngineLoop.AddInvoke(this, methodName, time, -1); }
         public void InvokeRepeating(string methodName, float time, float repeatRate) { EngineLoop.AddInvoke(this, methodName, time, repeatRate); }
-        public void CancelInvoke() { EngineLoop.CancelInvoke(this, null); }
         public void CancelInvoke(string methodName) { EngineLoop.CancelInvoke(this, methodName); }
         public bool IsInvoking(string methodName) { return EngineLoop.IsInvoking(this, methodName); }
-        public bool IsInvoking() { return EngineLoop.IsInvoking(this, null); }
         public static void print(object message) { Debug.Log(message); }
     }
 
     public class YieldInstruction { }
     public sealed class WaitForSeconds : YieldInstruction { internal float seconds; public WaitForSeconds(float seconds) { this.seconds = seconds; } }
-    public sealed class WaitForEndOfFrame : YieldInstruction { }
-    public sealed class WaitForFixedUpdate : YieldInstruction { }
     public abstract class CustomYieldInstruction : IEnumerator
     {
         public abstract bool keepWaiting { get; }
@@ -347,7 +301,6 @@ namespace UnityEngine
     public class AsyncOperation : YieldInstruction
     {
         public virtual bool isDone { get; internal set; }
-        public float progress { get { return isDone ? 1f : 0f; } }
     }
 
     public sealed class Coroutine : YieldInstruction
@@ -355,7 +308,6 @@ namespace UnityEngine
         internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
         internal MonoBehaviour owner;
         internal IEnumerator Root;
-        internal string Method;
         internal bool done;
         internal object waitFor;
         internal float waitUntil = -1;
@@ -370,13 +322,9 @@ namespace UnityEngine
         public Vector3 localScale = Vector3.one;
 
         public Transform parent { get { return _parent; } set { SetParent(value, true); } }
-        public Transform root { get { Transform t = this; while (t._parent != null) t = t._parent; return t; } }
         public int childCount { get { return children.Count; } }
         public Transform GetChild(int index) { return children[index]; }
         public IEnumerator GetEnumerator() { return children.ToList().GetEnumerator(); }
-        public int GetSiblingIndex() { return _parent == null ? 0 : _parent.children.IndexOf(this); }
-        public void SetAsLastSibling() { if (_parent != null) { _parent.children.Remove(this); _parent.children.Add(this); } }
-        public void SetAsFirstSibling() { if (_parent != null) { _parent.children.Remove(this); _parent.children.Insert(0, this); } }
 
         public void SetParent(Transform p) { SetParent(p, true); }
         public void SetParent(Transform p, bool worldPositionStays)
@@ -411,26 +359,16 @@ namespace UnityEngine
             get { return _parent == null ? localPosition : _parent.TransformPoint(localPosition); }
             set { localPosition = _parent == null ? value : _parent.InverseTransformPoint(value); }
         }
-        public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
-        public Vector3 localEulerAngles { get { return localRotation.eulerAngles; } set { localRotation = Quaternion.Euler(value); } }
         public Vector3 TransformPoint(Vector3 p) { return position + rotation * Vector3.Scale(lossyScale, p); }
         public Vector3 InverseTransformPoint(Vector3 p)
         {
             Vector3 l = Quaternion.Inverse(rotation) * (p - position), s = lossyScale;
             return new Vector3(Div(l.x, s.x), Div(l.y, s.y), Div(l.z, s.z));
         }
-        public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
-        public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
         public Vector3 right { get { return rotation * Vector3.right; } }
-        public Vector3 up { get { return rotation * Vector3.up; } }
         public Vector3 forward { get { return rotation * Vector3.forward; } set { rotation = Quaternion.LookRotation(value); } }
         public void SetPositionAndRotation(Vector3 p, Quaternion r) { position = p; rotation = r; }
         public void Translate(Vector3 t) { position += rotation * t; }
-        public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z)); }
-        public void Translate(Vector3 t, Space space) { if (space == Space.World) position += t; else Translate(t); }
-        public void Rotate(Vector3 euler) { localRotation = localRotation * Quaternion.Euler(euler); }
-        public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z)); }
-        public void Rotate(Vector3 axis, float angle) { localRotation = localRotation * Quaternion.AngleAxis(angle, axis); }
         public void LookAt(Transform target) { LookAt(target.position); }
         public void LookAt(Vector3 worldPosition)
         {
@@ -458,9 +396,5 @@ namespace UnityEngine
             }
             return t;
         }
-        public Transform FindChild(string name) { return Find(name); }
-        public bool IsChildOf(Transform p) { for (Transform t = this; t != null; t = t._parent) if (t == p) return true; return false; }
-        public void DetachChildren() { foreach (Transform c in children.ToArray()) c.SetParent(null); }
     }
-    public enum Space { World, Self }
 }

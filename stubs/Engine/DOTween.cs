@@ -6,7 +6,7 @@ using UnityEngine;
 namespace DG.Tweening
 {
     public delegate void TweenCallback();
-    public enum Ease { Unset, Linear, InSine, OutSine, InOutSine, InQuad, OutQuad, InOutQuad, OutBack, InBack, OutElastic }
+    public enum Ease { Linear, InQuad, OutQuad }
 
     public class Tween
     {
@@ -17,8 +17,6 @@ namespace DG.Tweening
         internal Action begin;
         internal Action<float> apply;
         internal bool started, killed;
-        public bool IsActive() { return !killed; }
-        public void Kill(bool complete = false) { if (complete && !killed) { apply?.Invoke(1); onComplete?.Invoke(); } killed = true; }
 
         internal void Tick(float dt)
         {
@@ -52,11 +50,6 @@ namespace DG.Tweening
         public static T SetDelay<T>(this T t, float delay) where T : Tween { t.delay = delay; return t; }
     }
 
-    public static class DOTween
-    {
-        public static int KillAll(bool complete = false) { return 0; }
-    }
-
     public static class ShortcutExtensions
     {
         static Tweener Make(Transform target, float duration, Func<Action<float>> setup)
@@ -76,10 +69,6 @@ namespace DG.Tweening
         public static Tweener DOMove(this Transform t, Vector3 endValue, float duration, bool snapping = false)
         {
             return Move(t, duration, () => t.position, v => t.position = v, a => endValue);
-        }
-        public static Tweener DOLocalMove(this Transform t, Vector3 endValue, float duration, bool snapping = false)
-        {
-            return Move(t, duration, () => t.localPosition, v => t.localPosition = v, a => endValue);
         }
         public static Tweener DOLocalMoveX(this Transform t, float endValue, float duration, bool snapping = false)
         {

@@ -9,16 +9,14 @@ public class UIRect : MonoBehaviour { public float alpha = 1f; }
 public class UIWidget : UIRect
 {
     public Color color = Color.white;
-    public int width = 100, height = 100, depth;
+    public int width = 100, height = 100;
 }
-public class UILabel : UIWidget { public string text = ""; public int fontSize = 20; }
-public class UISprite : UIWidget { public string spriteName = ""; public float fillAmount = 1f; }
+public class UILabel : UIWidget { public string text = ""; }
+public class UISprite : UIWidget { public string spriteName = ""; }
 public class UITexture : UIWidget { public Texture mainTexture; }
-public class UIRoot : MonoBehaviour { public int manualHeight = 1920; }
-public class UIPanel : UIRect { public int depth; }
-public class UIScrollView : MonoBehaviour { public void ResetPosition() { } }
-public class UIGrid : MonoBehaviour { public void Reposition() { } }
-public class UIButton : MonoBehaviour { public bool isEnabled = true; }
+public class UIRoot : MonoBehaviour { }
+public class UIScrollView : MonoBehaviour { }
+public class UIButton : MonoBehaviour { }
 
 /// <summary>Typing sets the value and the label on the same object.</summary>
 public class UIInput : MonoBehaviour
@@ -34,10 +32,7 @@ public class UIInput : MonoBehaviour
 public class UIEventListener : MonoBehaviour
 {
     public delegate void VoidDelegate(GameObject go);
-    public delegate void BoolDelegate(GameObject go, bool state);
-    public VoidDelegate onClick, onSubmit, onDoubleClick;
-    public BoolDelegate onPress, onHover, onSelect;
-    public object parameter;
+    public VoidDelegate onClick;
     public static UIEventListener Get(GameObject go)
     {
         UIEventListener l = go.GetComponent<UIEventListener>();
@@ -49,7 +44,6 @@ public class UICamera : MonoBehaviour
 {
     /// <summary>True while the pointer is on a widget; the host sets it for taps on the UI.</summary>
     public static bool pointerOnWidget;
-    public static GameObject hoveredObject;
     public static bool Raycast(Vector3 inPos) { return pointerOnWidget; }
 
     /// <summary>A tap on a widget as NGUI delivers it: nothing when inactive or its collider is disabled.</summary>
@@ -58,7 +52,6 @@ public class UICamera : MonoBehaviour
         if (go == null || !go.activeInHierarchy) return false;
         if (go.GetComponents<Collider>().Any(c => !c.enabled)) return false;
         UIEventListener l = go.GetComponents<UIEventListener>().FirstOrDefault();
-        hoveredObject = go;
         if (l != null && l.onClick != null) l.onClick(go);
         go.SendMessage("OnClick", null, SendMessageOptions.DontRequireReceiver);
         return true;
@@ -69,13 +62,10 @@ public class UITweener : MonoBehaviour
 {
     public static UITweener current;
     public float duration = 1f, delay;
-    public GameObject eventReceiver;
-    public string callWhenFinished;
     protected float factor;
     float elapsed;
     protected virtual void OnUpdate(float f, bool finished) { }
     public void ResetToBeginning() { elapsed = 0; factor = 0; OnUpdate(0, false); }
-    public void PlayForward() { elapsed = 0; enabled = true; }
     protected void Update()
     {
         elapsed += Time.deltaTime;
@@ -85,8 +75,6 @@ public class UITweener : MonoBehaviour
         if (factor < 1) return;
         enabled = false;
         current = this;
-        if (eventReceiver != null && !string.IsNullOrEmpty(callWhenFinished)) eventReceiver.SendMessage(callWhenFinished, this, SendMessageOptions.DontRequireReceiver);
-        current = null;
     }
     protected static T Begin<T>(GameObject go, float duration) where T : UITweener
     {
@@ -125,10 +113,4 @@ public class TweenPosition : UITweener
 {
     public Vector3 from, to;
     protected override void OnUpdate(float f, bool finished) { transform.localPosition = Vector3.LerpUnclamped(from, to, f); }
-    public static TweenPosition Begin(GameObject go, float duration, Vector3 pos)
-    {
-        TweenPosition t = Begin<TweenPosition>(go, 0f);
-        t.from = go.transform.localPosition; t.to = pos; t.duration = duration; t.enabled = true;
-        return t;
-    }
 }

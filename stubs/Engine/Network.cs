@@ -13,7 +13,6 @@ namespace UnityEngine
         internal readonly List<KeyValuePair<string, string>> fields = new List<KeyValuePair<string, string>>();
         public void AddField(string name, string value) { fields.Add(new KeyValuePair<string, string>(name, value ?? "")); }
         public void AddField(string name, int value) { AddField(name, value.ToString()); }
-        public byte[] data { get { return new FormUrlEncodedContent(fields).ReadAsByteArrayAsync().Result; } }
     }
 
     /// <summary>One request on HttpClient; its result is read on the loop's thread once done.</summary>
@@ -80,7 +79,6 @@ namespace UnityEngine
                 return tex;
             }
         }
-        public float progress { get { return call.done ? 1 : 0; } }
         public void Dispose() { }
     }
 }
@@ -90,7 +88,6 @@ namespace UnityEngine.Networking
     public class DownloadHandler
     {
         internal HttpCall call;
-        public byte[] data { get { return call?.body; } }
         public string text { get { return call == null ? null : System.Text.Encoding.UTF8.GetString(call.body); } }
     }
     public class UnityWebRequestAsyncOperation : AsyncOperation
@@ -101,28 +98,18 @@ namespace UnityEngine.Networking
     public class UnityWebRequest : IDisposable
     {
         HttpCall call;
-        HttpContent content;
         public string url { get; set; }
-        public string method { get; set; }
-        public int timeout;
         public DownloadHandler downloadHandler { get; set; } = new DownloadHandler();
-        public static UnityWebRequest Get(string url) { return new UnityWebRequest { url = url, method = "GET" }; }
-        public static UnityWebRequest Post(string url, WWWForm form)
-        {
-            return new UnityWebRequest { url = url, method = "POST", content = new FormUrlEncodedContent(form.fields) };
-        }
+        public static UnityWebRequest Get(string url) { return new UnityWebRequest { url = url }; }
         public UnityWebRequestAsyncOperation SendWebRequest()
         {
-            call = new HttpCall(url, content);
+            call = new HttpCall(url, null);
             downloadHandler.call = call;
             return new UnityWebRequestAsyncOperation { call = call };
         }
         public AsyncOperation Send() { return SendWebRequest(); }
-        public bool isDone { get { return call != null && call.done; } }
         public bool isNetworkError { get { return call != null && call.done && call.networkError; } }
-        public bool isHttpError { get { return call != null && call.done && !call.networkError && call.error != null; } }
         public string error { get { return call?.error; } }
-        public long responseCode { get { return call == null ? 0 : call.status; } }
         public void Dispose() { }
     }
 }

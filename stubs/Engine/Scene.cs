@@ -10,11 +10,8 @@ namespace UnityEngine
 {
     public class Camera : Behaviour
     {
-        public float fieldOfView = 60f, nearClipPlane = 0.3f, farClipPlane = 1000f, depth;
-        public bool orthographic;
+        public float fieldOfView = 60f, nearClipPlane = 0.3f, farClipPlane = 1000f;
         public float aspect { get { return (float)Screen.width / Screen.height; } }
-        public int pixelWidth { get { return Screen.width; } }
-        public int pixelHeight { get { return Screen.height; } }
         public static Camera main
         {
             get { return FindObjectsOfType<Camera>().Where(c => c.enabled && c.tag == "MainCamera").LastOrDefault(); }
@@ -53,7 +50,6 @@ namespace UnityEngine
     public class Renderer : Behaviour
     {
         public bool isVisible { get; private set; }
-        public Material material = new Material();
         internal static void CheckAll(float dt)
         {
             Camera cam = Camera.main;
@@ -68,8 +64,6 @@ namespace UnityEngine
         }
     }
     public class MeshRenderer : Renderer { }
-    public class SkinnedMeshRenderer : Renderer { }
-    public class Material { public Color color = Color.white; public Texture mainTexture; }
 
     /// <summary>As in Unity, a ray that starts inside a collider does not hit it.</summary>
     public class Collider : Behaviour
@@ -99,24 +93,6 @@ namespace UnityEngine
             return true;
         }
     }
-    public class SphereCollider : Collider
-    {
-        public float radius = 0.5f;
-        internal override bool Hit(Ray ray, out float distance)
-        {
-            Vector3 s = transform.lossyScale;
-            float r = radius * Math.Max(Math.Abs(s.x), Math.Max(Math.Abs(s.y), Math.Abs(s.z)));
-            Vector3 c = transform.TransformPoint(center), oc = c - ray.origin;
-            float t = Vector3.Dot(oc, ray.direction), d2 = oc.sqrMagnitude - t * t;
-            distance = 0;
-            if (d2 > r * r || oc.sqrMagnitude < r * r) return false;
-            float th = (float)Math.Sqrt(r * r - d2);
-            distance = t - th >= 0 ? t - th : t + th;
-            return distance >= 0;
-        }
-    }
-    public class Rigidbody : Component { public bool isKinematic, useGravity = true; public Vector3 velocity; }
-
     public struct RaycastHit
     {
         public Collider collider;
@@ -140,7 +116,6 @@ namespace UnityEngine
             }
             return hit.collider != null;
         }
-        public static bool Raycast(Ray ray, out RaycastHit hit, float maxDistance, int layerMask) { return Raycast(ray, out hit, maxDistance); }
     }
 
     public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
@@ -201,14 +176,11 @@ namespace UnityEngine
         }
         static byte B(float f) { return (byte)Mathf.Clamp(Mathf.RoundToInt(f * 255), 0, 255); }
         public byte[] EncodeToJPG() { return Encode(true, 75); }
-        public byte[] EncodeToJPG(int quality) { return Encode(true, quality); }
         public byte[] EncodeToPNG() { return Encode(false, 0); }
-        public Color[] GetPixels() { return (Color[])pixels.Clone(); }
-        public Color[] GetPixels(int miplevel) { return GetPixels(); }
+        public Color[] GetPixels(int miplevel) { return (Color[])pixels.Clone(); }
         public void SetPixels(Color[] colors) { pixels = (Color[])colors.Clone(); }
         public void SetPixels(Color[] colors, int miplevel) { SetPixels(colors); }
         public Color GetPixel(int x, int y) { return pixels[Mathf.Clamp(y, 0, height - 1) * width + Mathf.Clamp(x, 0, width - 1)]; }
-        public void SetPixel(int x, int y, Color c) { pixels[y * width + x] = c; }
         public Color GetPixelBilinear(float u, float v)
         {
             float fx = u * width - 0.5f, fy = v * height - 0.5f;
@@ -219,28 +191,22 @@ namespace UnityEngine
             return a * (1 - ty) + b * ty;
         }
         public void Apply() { }
-        public void Apply(bool updateMipmaps) { }
     }
-    public class Sprite : Object { }
 
-    public class AudioClip : Object { public float length; }
+    public class AudioClip : Object { }
     public class AudioSource : Behaviour
     {
-        public float volume = 1f, pitch = 1f;
-        public bool mute, loop, playOnAwake = true;
-        public AudioClip clip;
+        public float volume = 1f;
         public bool isPlaying { get; private set; }
         public void Play() { isPlaying = true; }
         public void Stop() { isPlaying = false; }
-        public void Pause() { isPlaying = false; }
         public void PlayOneShot(AudioClip c) { }
-        public void PlayOneShot(AudioClip c, float volumeScale) { }
         public static void PlayClipAtPoint(AudioClip c, Vector3 position) { }
         public static void PlayClipAtPoint(AudioClip c, Vector3 position, float volume) { }
     }
 
-    public class AnimationClip : Object { public float length = 1f; }
-    public class AnimationState { public float speed = 1f, time, normalizedTime, length = 1f; public string name; public bool enabled; }
+    public class AnimationClip : Object { }
+    public class AnimationState { public float speed = 1f, time; public string name; public bool enabled; }
     /// <summary>Legacy animation: records what plays, draws nothing.</summary>
     public class Animation : Behaviour
     {
@@ -253,23 +219,11 @@ namespace UnityEngine
         }
         public bool Play() { return Play(clip.name); }
         public bool Play(string name) { playing = name; this[name].enabled = true; return true; }
-        public void Stop() { playing = null; }
-        public bool IsPlaying(string name) { return playing == name; }
-        public bool isPlaying { get { return playing != null; } }
-        public void CrossFade(string name) { Play(name); }
     }
     public class Animator : Behaviour
     {
-        public float speed = 1f;
         public string state { get; private set; }
-        readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
         public void Play(string stateName) { state = stateName; }
-        public void Play(string stateName, int layer, float normalizedTime) { state = stateName; }
-        public void SetTrigger(string name) { parameters[name] = true; }
-        public void SetBool(string name, bool v) { parameters[name] = v; }
-        public bool GetBool(string name) { return parameters.TryGetValue(name, out object v) && (bool)v; }
-        public void SetFloat(string name, float v) { parameters[name] = v; }
-        public void SetInteger(string name, int v) { parameters[name] = v; }
     }
 
     public static class Handheld { public static void Vibrate() { EngineLoop.Print("Handheld.Vibrate"); } }

@@ -37,14 +37,13 @@ namespace EasyAR
 
 namespace cn.sharesdk.unity3d
 {
-    public enum PlatformType { Unknown = 0, SinaWeibo = 1, QQ = 24, WeChat = 22, WeChatMoments = 23, WeChatFavorites = 37 }
+    public enum PlatformType { WeChat = 22, WeChatMoments = 23 }
     public enum ResponseState { Begin = 0, Success = 1, Fail = 2, Cancel = 3 }
 
     public class ShareContent
     {
         readonly Hashtable fields = new Hashtable();
         public void SetTitle(string v) { fields["title"] = v; }
-        public void SetText(string v) { fields["text"] = v; }
         public void SetImageUrl(string v) { fields["imageUrl"] = v; }
         public void SetUrl(string v) { fields["url"] = v; }
         public void SetShareType(int v) { fields["shareType"] = v; }
@@ -80,7 +79,6 @@ namespace cn.sharesdk.unity3d
     public static class MiniJSON
     {
         public static string jsonEncode(object json) { return JsonMapper.ToJson(json); }
-        public static object jsonDecode(string json) { return JsonMapper.ToObject(json); }
     }
 }
 
