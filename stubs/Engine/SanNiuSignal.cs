@@ -47,30 +47,30 @@ namespace SanNiuSignal
             while (!closed)
             {
                 Stubs.Settings s = Stubs.Settings.Current;
+                bool connected = false;
+                string lost = "connection closed";
                 try
                 {
                     var c = new TcpClient();
                     c.Connect(s.serverHost, s.socketPort);
                     tcp = c;
                     end = (IPEndPoint)c.Client.RemoteEndPoint;
+                    connected = true;
                     EngineLoop.Post(() => StartResult?.Invoke(true, "connected"));
-                    while (!closed)
+                    for (string text; !closed && (text = Framing.Read(c.GetStream())) != null;)
                     {
-                        string text = Framing.Read(c.GetStream());
-                        if (text == null) break;
-                        EngineLoop.Post(() => AcceptString?.Invoke(end, text));
+                        string message = text;
+                        EngineLoop.Post(() => AcceptString?.Invoke(end, message));
                     }
-                    c.Close();
-                    if (closed) return;
-                    EngineLoop.Post(() => EngineLost?.Invoke("connection closed"));
                 }
                 catch (Exception e)
                 {
-                    if (closed) return;
-                    string msg = e.Message;
-                    if (first) EngineLoop.Post(() => StartResult?.Invoke(false, msg));
-                    else if (tcp != null) EngineLoop.Post(() => EngineLost?.Invoke(msg));
+                    lost = e.Message;
+                    if (!connected && first && !closed) EngineLoop.Post(() => StartResult?.Invoke(false, lost));
                 }
+                if (closed) return;
+                if (connected) EngineLoop.Post(() => EngineLost?.Invoke(lost));
+                try { tcp?.Close(); } catch (Exception) { }
                 tcp = null;
                 first = false;
                 Thread.Sleep(1000);

@@ -348,6 +348,7 @@ namespace Stubs.Server
             catch (Exception e) { status = 400; answer = Encoding.UTF8.GetBytes(Err(e.Message)); }
             if (answer == null) { status = 404; answer = Encoding.UTF8.GetBytes(Err("unknown request " + path)); }
             ctx.Response.StatusCode = status;
+            ctx.Response.KeepAlive = false;
             ctx.Response.ContentType = type;
             ctx.Response.OutputStream.Write(answer, 0, answer.Length);
             ctx.Response.Close();
