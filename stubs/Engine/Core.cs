@@ -33,7 +33,6 @@ namespace UnityEngine
         public static implicit operator bool(Object o) { return !IsNull(o); }
 
         public static T Instantiate<T>(T original) where T : Object { return (T)Clone(original, null); }
-        public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Clone(original, parent); }
         public static Object Instantiate(Object original) { return Clone(original, null); }
         public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
         {
@@ -239,7 +238,6 @@ namespace UnityEngine
         public GameObject gameObject { get; internal set; }
         public Transform transform { get { return gameObject.transform; } }
         public override string name { get { return gameObject.name; } set { gameObject.name = value; } }
-        public string tag { get { return gameObject.tag; } set { gameObject.tag = value; } }
         public T GetComponent<T>() { return gameObject.GetComponent<T>(); }
         public Component GetComponent(Type t) { return gameObject.GetComponent(t); }
         public void SendMessage(string methodName, object value = null) { gameObject.SendMessage(methodName, value); }

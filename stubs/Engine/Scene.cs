@@ -14,7 +14,7 @@ namespace UnityEngine
         public float aspect { get { return (float)Screen.width / Screen.height; } }
         public static Camera main
         {
-            get { return FindObjectsOfType<Camera>().Where(c => c.enabled && c.tag == "MainCamera").LastOrDefault(); }
+            get { return FindObjectsOfType<Camera>().Where(c => c.enabled && c.gameObject.tag == "MainCamera").LastOrDefault(); }
         }
         float TanHalf { get { return (float)Math.Tan(fieldOfView * Mathf.Deg2Rad / 2); } }
         public Ray ScreenPointToRay(Vector3 p)
