@@ -26,7 +26,11 @@ public class ScreenTests
             Assert.Null(Find("UIDescriptionPanel(Clone)/guidePanel/Btn"));
             Assert.True(Until(() => Find("UIExpiredTipsPanel(Clone)") != null));
             Assert.Equal("您有1个红包即将过期", Label("UIExpiredTipsPanel(Clone)/tipsLabel"));
-            Assert.True(Click("UIExpiredTipsPanel(Clone)/closeBtn"));
+            Assert.True(Click("UIExpiredTipsPanel(Clone)/lookBtn"));
+            Assert.NotNull(Panel<UIUserInfoPanel>());
+            Wait(0.5f);
+            Assert.Null(Find("UIExpiredTipsPanel(Clone)"));
+            UIManager.Instance.PopPanel();
             Assert.True(Until(() => Find("UserRedPacketInfo(Clone)") != null));
             Assert.Equal("恭喜[0000FF]微信用户[-]领取[FF04A6]4元现金红包[-]", Find("UserRedPacketInfo(Clone)").GetComponent<UILabel>().text);
             Assert.True(Until(() => Find("UIMerchantRedPacketPanel(Clone)") != null));

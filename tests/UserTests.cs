@@ -281,6 +281,8 @@ public class UserTests
             Assert.Null(Find("memberItem(Clone)"));
 
             Assert.True(Click("memberBtn"));
+            Assert.True(Click("UIUserMemberPanel(Clone)/shareBtn"));
+            Assert.True(Until(() => Printed("ShareSDK share")));
             Assert.True(Click("ruleBtn"));
             Assert.True(Active<UIRulePanel>());
         }
