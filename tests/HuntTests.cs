@@ -52,8 +52,6 @@ public class HuntTests
         }
     }
 
-    static void MapButton(string arg) { Stubs.Native.Send("RecivierManager", "Recivier_ClickBtn", arg); }
-    static bool Active<T>() where T : UnityEngine.Object { return Panel<T>() != null; }
 
     [Fact]
     public void MapButtonsOpenTheirScreensAndBackQuits()

@@ -8,7 +8,6 @@ using Object = UnityEngine.Object;
 /// <summary>J17-J23: apply as merchant, merchant home, publishing packets and coupons, inquiry, QR redeem.</summary>
 public class MerchantTests
 {
-    static void MapButton(string arg) { Stubs.Native.Send("RecivierManager", "Recivier_ClickBtn", arg); }
     static void AsTestPlayer(World w) { StoredLogin(w); PlayerPrefs.SetString(Constant.weixinOpenID, "TEST_OPEN_ID"); }
     static void Send(string path, string expectedTip)
     {

@@ -68,7 +68,7 @@ public class NativeTests
         using (var w = new World(StoredLogin))
         {
             UntilMap();
-            Stubs.Native.Send("RecivierManager", "Recivier_ClickBtn", "userBtn,0");
+            MapButton("userBtn,0");
             Wait(0.1f);
             w.Server.data.users[0].props = 9;
             Native("Recivier_AppPayCallback", "-2");

@@ -12,11 +12,10 @@ public class UserTests
     static void UserInfo()
     {
         UntilMap();
-        Stubs.Native.Send("RecivierManager", "Recivier_ClickBtn", "userBtn,0");
+        MapButton("userBtn,0");
         Assert.True(Until(() => Find("UIUserInfoPanel(Clone)/loading") == null));
     }
     static GameObject Row(string text) { return Object.FindObjectsOfType<RedPacketItem>().Single(r => r.transform.Find("MoneyLabel").GetComponent<UILabel>().text == text).gameObject; }
-    static bool Active<T>() where T : Object { return Panel<T>() != null; }
 
     [Fact]
     public void UserInfoShowsProfilePacketsSoundAndButtons()
@@ -60,7 +59,7 @@ public class UserTests
             UntilMap();
             w.Server.Stop();
             Assert.True(Until(() => !Constant.isStartServerSuccess));
-            Stubs.Native.Send("RecivierManager", "Recivier_ClickBtn", "userBtn,0");
+            MapButton("userBtn,0");
             EngineLoop.RunFor(600, 5f);
             Assert.NotNull(Find("UIUserInfoPanel(Clone)/reload"));
             w.Restart();

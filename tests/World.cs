@@ -98,6 +98,9 @@ public sealed class World : IDisposable
 
     /// <summary>The text TipsManager shows now.</summary>
     public static string Tip { get { return Label("UITipsPanel(Clone)/message"); } }
+    /// <summary>A button of the native map (Recivier_ClickBtn "name,count").</summary>
+    public static void MapButton(string arg) { Stubs.Native.Send("RecivierManager", "Recivier_ClickBtn", arg); }
+    public static bool Active<T>() where T : UnityEngine.Object { return Panel<T>() != null; }
     public static bool Printed(string start) { lock (EngineLoop.Printed) return EngineLoop.Printed.Any(l => l.StartsWith(start)); }
 
     /// <summary>The start until the guide panel is gone and the native map shows the city's markers.</summary>
