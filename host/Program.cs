@@ -31,7 +31,9 @@ public static class Program
         {
             if (DateTime.Now >= resume && lines.TryTake(out string line))
             {
-                float wait = Commands.Run(line);
+                float wait = 0;
+                // As the Unity player does, an exception in the client's code is logged and play goes on.
+                try { wait = Commands.Run(line); } catch (Exception e) { Debug.LogError("Exception: " + e); }
                 resume = DateTime.Now.AddSeconds(wait);
             }
             else if (lines.IsCompleted && DateTime.Now >= resume) break;

@@ -14,7 +14,7 @@ public class Constant
 	public static string networkDate;
 	public static string merchantPhone;
 	public static string merchantCode;
-	public static string merchantUnionID;
+	public static string merchantUnionID = string.Empty;
 	public static bool isNearbyMerchantEnter;
 	public static string selectCoordinate;
 	public static string selectCoordinateAddress;
@@ -179,8 +179,8 @@ public class Constant
 	}
 
 	/// <summary>
-	/// Only reads the stored day and never writes it. The caller must store saveWithdrawalDate
-	/// after a withdrawal, or this keeps returning true.
+	/// Only reads the stored day and never writes it; UIWithdrawalPanel stores saveWithdrawalDate
+	/// after a withdrawal.
 	/// </summary>
 	public static bool JudgmentWithdrawal()
 	{

@@ -61,9 +61,7 @@ public class RandomRedPacket : MonoBehaviour
 						temp.GetComponent<GameHongBao> ().redinfo = Constant._merchantRedPacketdInfo [0];
 						Debug.Log ("one hongbao");
 				} else {
-						// The int range starts at 1, so the first packet is never chosen when
-						// there are several.
-						temp.GetComponent<GameHongBao> ().redinfo = Constant._merchantRedPacketdInfo [Random.Range (1, Constant._merchantRedPacketdInfo.Count)];
+						temp.GetComponent<GameHongBao> ().redinfo = Constant._merchantRedPacketdInfo [Random.Range (0, Constant._merchantRedPacketdInfo.Count)];
 				}
 
 		}

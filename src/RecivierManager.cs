@@ -171,6 +171,8 @@ public class RecivierManager : MonoBehaviour
                 Recivier_CurrentCityMerchantRedPacket re = new Recivier_CurrentCityMerchantRedPacket();
                 re.merchantName = jsonObj["merchantredpacketitem"][i]["Name"].ToString();
                 re.merchantUnionID = jsonObj["merchantredpacketitem"][i]["unionId"].ToString();
+                re.merchantCode = jsonObj["merchantredpacketitem"][i]["merchantCode"].ToString();
+                re.merchantAddress = jsonObj["merchantredpacketitem"][i]["merchantAddress"].ToString();
 
                 // Merchants with an empty positionX are not added to the map list. positionY is
                 // only copied when positionX is present.

@@ -89,7 +89,7 @@ public class UIMerchantCouponPanel : BasePanel
         }
         if (System.Int32.Parse(this.redPacketCount.text) > 2000)
         {
-          TipsManager.Instance().OnShowTips("红包数量不能大于50", 3f, -300f);
+          TipsManager.Instance().OnShowTips("红包数量不能大于2000", 3f, -300f);
           return;
         }
         if (this.usageRules.text.Length == 0)

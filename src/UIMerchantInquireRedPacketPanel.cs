@@ -120,7 +120,7 @@ public class UIMerchantInquireRedPacketPanel : BasePanel {
 		UnityEngine.Debug.Log(this.gameObject.name+" OnEnter");
 		this.gameObject.SetActive(true);
 		transform.DOPunchScale (Vector3.one*0.1f,0.5f,10,1);
-		// Every entry loads page 1 again, but NumPage is not reset here.
+		NumPage = 1;
 		StartCoroutine (SendManager.GetMerchantRedPacketList(PlayerPrefs.GetString(Constant.weixinOpenID),string.Empty,string.Empty,1,1000));
 	}
 
@@ -159,10 +159,10 @@ public class UIMerchantInquireRedPacketPanel : BasePanel {
 	/// </summary>
 	private void SetData(){
 		j = 0;
+		createTime = string.Empty;
 		UnityEngine.Debug.Log ("InquireMerchantRedPacketList Count:"+Constant._InquireMerchantRedPacketList.Count);
 		for (int i = 0; i < Constant._InquireMerchantRedPacketList.Count; i++) {
-			// Only adjacent equal times are merged. createTime carries over between calls, so a
-			// first entry matching the previous call's last time creates no new row.
+			// Only adjacent equal times are merged.
 			if (!Constant._InquireMerchantRedPacketList [i].createTime.Equals (createTime)) {
 				count = 1;
 				NotReceiveCount = 1;

@@ -51,6 +51,7 @@ public class UIWithdrawalPanel : BasePanel {
 		// other code is shown as a generic failure.
 		if(result.Equals("100")) {
 			TipsManager.Instance().OnShowTips("恭喜提现成功",3f,-300f);
+			PlayerPrefs.SetString(Constant.saveWithdrawalDate, System.Convert.ToDateTime(Constant.GetNetDateTime()).ToShortDateString());
 
             TDManager.instance.Withdrawal(int.Parse(inputMoney.value));
             UIManager.Instance.PopPanel();

@@ -49,6 +49,21 @@ public class HuntTests
             Stubs.Activity.LastMap = null;
             Assert.True(Click("UIShowMerchantInfoPanel(Clone)/closeBtn"));
             Assert.True(Until(() => Stubs.Activity.LastMap != null));
+            NoException();
+        }
+    }
+
+    [Fact]
+    public void EnvelopeIsAnyOfTheMerchantsPackets()
+    {
+        using (new World(StoredLogin))
+        {
+            UntilMap();
+            Marker(Cafe);
+            Assert.True(Until(() => Find("hongbao") != null));
+            RandomRedPacket spawner = Panel<RandomRedPacket>();
+            var picked = Enumerable.Range(0, 40).Select(i => { spawner.CreateHongBao(); return Find("hongbao").GetComponent<GameHongBao>().redinfo.redSn; });
+            Assert.Equal(new[] { "1001", "1002", "1003" }, picked.Distinct().OrderBy(s => s));
         }
     }
 
@@ -181,6 +196,11 @@ public class HuntTests
             Assert.True(Until(() => Panel<UIShowMerchantInfoPanel>() != null, 10));
             Assert.True(w.Server.data.packets.Single(p => p.sn == Constant.currentRedPacketInfo.redSn).claimedBy == "wx-union-0001");
             Assert.Contains(w.Server.received, m => m.Contains("IncReduceRedPacket"));
+            Assert.Equal(Constant.currentRedPacketInfo.redMoney + "元", Label("UIShowMerchantInfoPanel(Clone)/money"));
+            Assert.True(Until(() => Label("UIShowMerchantInfoPanel(Clone)/times") == "3", 8));
+            Assert.True(Until(() => Find("UIShowMerchantInfoPanel(Clone)/closeBtn") != null, 8));
+            Assert.Null(Find("hongbao"));
+            NoException();
         }
     }
 }

@@ -41,6 +41,7 @@ public class MerchantTests
             Assert.True(Click("merchantCertified"));
             Wait(0.1f);
             Assert.Equal("浙江省绍兴市上虞区人民西路8号", Label("merchantCity/Label"));
+            Assert.Null(Find("UIApplyMerchantPanel(Clone)/reviewing"));
             Send("submitBtn", "请上传营业执照");
             PickPhoto("applyMerchant/merchantPic", "applyMerchant/merchantPic");
             Send("submitBtn", "商家名称不能为空");
@@ -198,7 +199,7 @@ public class MerchantTests
             PickPhoto("UIMerchantCouponPanel(Clone)/picBtn", "UIMerchantCouponPanel(Clone)/picBtn");
             Type("sendObject/Label", "全部");
             foreach (var (name, count, rules, tip) in new[] { ("", "", "", "红包名称不能为空"), ("买一送一", "", "", "红包数量不能为空"), ("买一送一", "0", "", "红包数量不能为0"),
-                ("买一送一", "2001", "", "红包数量不能大于50"), ("买一送一", "5", "", "使用规则不能为空") })
+                ("买一送一", "2001", "", "红包数量不能大于2000"), ("买一送一", "5", "", "使用规则不能为空") })
             {
                 Type("redPacketName/Label", name);
                 Type("redPacketCount/Label", count);
@@ -242,8 +243,15 @@ public class MerchantTests
             Wait(0.1f);
             Assert.Null(Find("AllInquireRedPacketItem(Clone)"));
             Assert.Empty(Constant._InquireMerchantRedPacketList);
+            Assert.True(Click("UIMerchantInquireRedPacketPanel(Clone)/closeBtn"));
+            Assert.True(Click("InquireRedPacketBtn"));
+            Assert.True(Until(() => Find("AllInquireRedPacketItem(Clone)") != null));
+            Assert.True(Click("downPage"));
+            Assert.True(Until(() => Constant._InquireMerchantRedPacketList.Count == 0));
+            lock (EngineLoop.Printed) Assert.EndsWith("pageIndex:2 pageSize:1000", EngineLoop.Printed.Last(l => l.StartsWith("uniondid:")));
             Assert.True(Click("upPage"));
-            Assert.True(Until(() => Constant._InquireMerchantRedPacketList.Count == 5));
+            Assert.True(Until(() => Find("AllInquireRedPacketItem(Clone)") != null));
+            Assert.Single(Object.FindObjectsOfType<Transform>(), t => t.name == "AllInquireRedPacketItem(Clone)");
 
             Type("inputRedSn/Label", "1002");
             Type("selectBtn/Label", "全部");

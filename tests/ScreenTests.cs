@@ -1,4 +1,3 @@
-using System;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -18,7 +17,7 @@ public class ScreenTests
     [Fact]
     public void MainPanelShowsWinnersPacketsExpiringTipAndButtons()
     {
-        using (new World(w => { StoredLogin(w); w.Server.data.packets.Single(p => p.sn == "0901").useDate = DateTime.Today.AddDays(1).ToString("yyyy-MM-dd"); }))
+        using (new World(StoredLogin))
         {
             UntilMap();
             Push(UIPanelType.UIMainPanel);
@@ -58,7 +57,7 @@ public class ScreenTests
             Assert.True(Click("UIMainPanel(Clone)/Anchor_topright/helpBtn"));
             Assert.True(Printed("OpenURL https://mp.weixin.qq.com/"));
             Assert.True(Click("mapBtn"));
-            Assert.Contains("上虞咖啡馆,,30.0337,120.8693,3,:", Stubs.Activity.LastMap);
+            Assert.Contains("上虞咖啡馆,M001,30.0337,120.8693,3,浙江省绍兴市上虞区人民西路1号:", Stubs.Activity.LastMap);
             Assert.True(Click("scanBtn"));
             Assert.NotNull(Panel<UINearbyMerchantPanel>());
             Input.PressKey(KeyCode.Escape);
@@ -138,11 +137,14 @@ public class ScreenTests
         using (new World(StoredLogin))
         {
             UntilMap();
-            Constant.merchantCode = "M002";
+            MapButton("scanBtn,0");
+            EngineLoop.Frame(0.05f);
+            Assert.True(UICamera.Click(Object.FindObjectsOfType<NearbyMerchant>().First(r => r.merchantUnionID.StartsWith("merchant-union-0003")).gameObject));
             Push(UIPanelType.UIGetMerchantRedPacketPanel);
-            Assert.True(Until(() => Object.FindObjectsOfType<MerchantRedPacketItem>().Length == 2));
-            Assert.Equal(new[] { "4.00元现金红包", "图书8折券" }, Object.FindObjectsOfType<MerchantRedPacketItem>().Select(r => r.transform.Find("MoneyLabel").GetComponent<UILabel>().text).OrderBy(t => t.Length).Reverse());
+            Assert.True(Until(() => Object.FindObjectsOfType<MerchantRedPacketItem>().Length == 1));
+            Assert.Equal("满200减50", Object.FindObjectOfType<MerchantRedPacketItem>().transform.Find("MoneyLabel").GetComponent<UILabel>().text);
             Closes<UIGetMerchantRedPacketPanel>("closeBtn");
+            UIManager.Instance.PopPanel();
 
             Stubs.Native.Send("RecivierManager", "Recivier_MarkerClick", "wx-union-0001,1,30.0337,120.8693,上虞咖啡馆,M001,3");
             Assert.True(Until(() => Find("hongbao") != null));

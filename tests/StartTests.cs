@@ -137,6 +137,8 @@ public class StartTests
             UntilMap();
             Assert.Equal("测试玩家", PlayerPrefs.GetString(Constant.nickName));
             Assert.Equal("888888889", PlayerPrefs.GetString(Constant.userID));
+            MapButton("userBtn,0");
+            Assert.True(Until(() => Find("headPanel/headImg")?.GetComponent<UITexture>().mainTexture != null));
         }
     }
 }

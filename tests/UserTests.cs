@@ -214,6 +214,12 @@ public class UserTests
             Assert.True(Until(() => Tip == "恭喜提现成功"));
             Assert.True(Until(() => Label("moneyLable") == "余额:7.50元"));
             Assert.Equal("已领取8.00元", Label("haveWithdrawalLable"));
+            Assert.True(Click("withdrawalBtn"));
+            Wait(0.1f);
+            Type("input/Label", "2");
+            Assert.True(Click("UIWithdrawalPanel(Clone)/sureBtn"));
+            Assert.Equal("sorry,每日只能提现一次", Tip);
+            Assert.True(Click("UIWithdrawalPanel(Clone)/closeBtn"));
 
             Assert.True(Click("detailBtn"));
             Assert.True(Until(() => Object.FindObjectsOfType<UIDetailsPanel>().Length == 1 && Find("DetailsItem(Clone)") != null));
@@ -245,6 +251,8 @@ public class UserTests
         }
     }
 
+    static int Rows(string name) { return Object.FindObjectsOfType<Transform>().Count(t => t.name == name); }
+
     [Fact]
     public void MembersCommissionAndTheirListsCloseClean()
     {
@@ -263,21 +271,28 @@ public class UserTests
             Assert.Equal("路人丙", Label("memberItem(Clone)/name"));
             Assert.Equal("未激活", Label("memberItem(Clone)/state"));
             Assert.True(Click("UIMemberPanel(Clone)/closeBtn"));
-            Wait(0.1f);
-            Assert.Null(Find("memberItem(Clone)"));
-
             Assert.True(Click("memberBtn"));
-            Assert.True(Click("receiveBtn"));
-            Assert.True(Until(() => Find("merchantItem(Clone)") != null));
-            Assert.Equal("百官书店", Label("merchantItem(Clone)/name"));
-            Assert.Equal("1.60元", Label("merchantItem(Clone)/totalmoney"));
-            Assert.Equal("0.50元", Label("merchantItem(Clone)/extract"));
-            Assert.True(Click("merchantItem(Clone)/detailBtn"));
-            Assert.True(Until(() => Object.FindObjectsOfType<Transform>().Count(t => t.name == "memberItem(Clone)") == 2));
-            Assert.Null(Find("merchantItem(Clone)"));
-            Assert.True(Click("UIDetailCommissionByMerchantPanel(Clone)/closeBtn"));
-            Wait(0.1f);
-            Assert.Null(Find("memberItem(Clone)"));
+            Assert.True(Click("twoMember"));
+            Wait(2f);
+            Assert.Equal(1, Rows("memberItem(Clone)"));
+            Assert.True(Click("UIMemberPanel(Clone)/closeBtn"));
+
+            for (int visit = 0; visit < 2; visit++)
+            {
+                Assert.True(Click("memberBtn"));
+                Assert.True(Click("receiveBtn"));
+                Assert.True(Until(() => Find("merchantItem(Clone)") != null));
+                Wait(2f);
+                Assert.Equal(1, Rows("merchantItem(Clone)"));
+                Assert.Equal("百官书店", Label("merchantItem(Clone)/name"));
+                Assert.Equal("1.60元", Label("merchantItem(Clone)/totalmoney"));
+                Assert.Equal("0.50元", Label("merchantItem(Clone)/extract"));
+                Assert.True(Click("merchantItem(Clone)/detailBtn"));
+                Assert.True(Until(() => Rows("memberItem(Clone)") == 2));
+                Wait(2f);
+                Assert.Equal(2, Rows("memberItem(Clone)"));
+                Assert.True(Click("UIDetailCommissionByMerchantPanel(Clone)/closeBtn"));
+            }
 
             Assert.True(Click("memberBtn"));
             Assert.True(Click("UIUserMemberPanel(Clone)/shareBtn"));

@@ -102,6 +102,8 @@ public sealed class World : IDisposable
     public static void MapButton(string arg) { Stubs.Native.Send("RecivierManager", "Recivier_ClickBtn", arg); }
     public static bool Active<T>() where T : UnityEngine.Object { return Panel<T>() != null; }
     public static bool Printed(string start) { lock (EngineLoop.Printed) return EngineLoop.Printed.Any(l => l.StartsWith(start)); }
+    /// <summary>The log holds no exception from the client's code.</summary>
+    public static void NoException() { Assert.False(Printed("Exception"), "an exception was logged"); }
 
     /// <summary>The start until the guide panel is gone and the native map shows the city's markers.</summary>
     public static void UntilMap() { Assert.True(Until(() => Stubs.Activity.LastMap != null && GameObject.Find("UIGuidePanel(Clone)") == null, 30)); }

@@ -197,9 +197,10 @@ namespace UnityEngine
     public class AudioSource : Behaviour
     {
         public float volume = 1f;
-        public bool isPlaying { get; private set; }
-        public void Play() { isPlaying = true; }
-        public void Stop() { isPlaying = false; }
+        /// <summary>Sounds are blank: a blank clip has ended as soon as it starts.</summary>
+        public bool isPlaying { get { return false; } }
+        public void Play() { }
+        public void Stop() { }
         public void PlayOneShot(AudioClip c) { }
         public static void PlayClipAtPoint(AudioClip c, Vector3 position) { }
         public static void PlayClipAtPoint(AudioClip c, Vector3 position, float volume) { }

@@ -76,6 +76,8 @@ namespace Stubs.Server
         {
             var s = new GameServer { data = JsonMapper.ToObject<Data>(File.ReadAllText(dataFile)) };
             s.claims.AddRange(s.data.packets.Where(p => p.claimedBy != "").Select(p => p.sn));
+            // A seed use date "+N" is N days after the server's clock at start.
+            foreach (Packet p in s.data.packets.Where(p => p.useDate.StartsWith("+"))) p.useDate = s.UseDate(int.Parse(p.useDate.Substring(1)));
             s.tcp = new TcpListener(IPAddress.Loopback, socketPort);
             s.tcp.Start();
             s.SocketPort = ((IPEndPoint)s.tcp.LocalEndpoint).Port;
@@ -160,8 +162,8 @@ namespace Stubs.Server
                     {
                         string city = S(m, "city");
                         r["merchantredpacketitem"] = Arr(data.merchants.Where(x => x.auditState == 1 && InCity(x.city, city)).Select(x => Obj(
-                            "Name", x.name, "unionId", x.unionId, "positionX", x.positionX, "positionY", x.positionY,
-                            "redCount", Open().Count(p => p.ownerType == 1 && p.owner == x.unionId && !p.pub))));
+                            "Name", x.name, "unionId", x.unionId, "merchantCode", x.code, "merchantAddress", x.address,
+                            "positionX", x.positionX, "positionY", x.positionY, "redCount", Open().Count(p => p.ownerType == 1 && p.owner == x.unionId && !p.pub))));
                         r["userredpacketitem"] = Arr(Open().Where(p => p.ownerType == 2 && InCity(p.city, city)).GroupBy(p => p.owner + "," + p.positionX + "," + p.positionY)
                             .Select(g => Obj("userId", g.First().owner, "Name", g.First().ownerName, "positionX", g.First().positionX, "positionY", g.First().positionY, "redCount", g.Count())));
                         break;
@@ -332,7 +334,7 @@ namespace Stubs.Server
             {
                 lock (this)
                 {
-                    if (images.TryGetValue(path, out byte[] img) || page.EndsWith(".jpg") || page.EndsWith(".png") || host == "avatar.example")
+                    if (images.TryGetValue(path, out byte[] img) || page.EndsWith(".jpg") || page.EndsWith(".png") || host == "avatar.example" || host == "images.example")
                     { answer = img ?? Blank(); type = "image/png"; }
                     else if (page.ToLowerInvariant() == "ajax/getqrcode.ashx") { answer = QrPng(q["payurl"]); type = "image/png"; }
                     else if (page.ToLowerInvariant() == "api/qrcode/code")
@@ -342,7 +344,7 @@ namespace Stubs.Server
                         answer = Encoding.UTF8.GetBytes("<html><body><img src=\"//" + key + "\" alt=\"qrcode\"></body></html>");
                         type = "text/html";
                     }
-                    else answer = Encoding.UTF8.GetBytes(Page(page.ToLowerInvariant(), q, body));
+                    else { string text = Page(page.ToLowerInvariant(), q, body); answer = text == null ? null : Encoding.UTF8.GetBytes(text); }
                 }
             }
             catch (Exception e) { status = 400; answer = Encoding.UTF8.GetBytes(Err(e.Message)); }
@@ -510,11 +512,12 @@ namespace Stubs.Server
                 {
                     sn = (++nextSn).ToString(), owner = owner, ownerType = ownerType, ownerName = name, isMoney = isMoney, money = m,
                     instruction = isMoney == 1 ? Money(m) + "元现金红包" : instruction, remark = remark, pic = picKey, giveType = giveType == "" ? "0" : giveType,
-                    city = city, positionX = x, positionY = y, createTime = created.ToString()
+                    city = city, positionX = x, positionY = y, createTime = created.ToString(), useDate = UseDate(30)
                 });
             }
             return Json("success", true, "msg", "ok");
         }
+        string UseDate(int days) { return Now.AddDays(days).ToString("yyyy-MM-dd", CultureInfo.InvariantCulture); }
         long Millis() { return (long)(Now.ToUniversalTime() - new DateTime(1970, 1, 1)).TotalMilliseconds; }
         /// <summary>Trade types: 1 cash-out, 2 packets sent, 3 arrows bought; time in ms since 1970.</summary>
         void AddTrade(string user, string type, double amount)
