@@ -9,6 +9,8 @@ public class HuntTests
     const string Cafe = "wx-union-0001,1,30.0337,120.8693,上虞咖啡馆,M001,3";
 
     static void Marker(string arg) { Stubs.Native.Send("RecivierManager", "Recivier_MarkerClick", arg); }
+    /// <summary>The café's marker, until its envelope is out.</summary>
+    static void HuntCafe() { Marker(Cafe); Assert.True(Until(() => Find("hongbao") != null)); }
 
     /// <summary>Aims at the envelope until the bow's lights are full, nocks, draws for two seconds and lets go.</summary>
     static void Shoot()
@@ -30,8 +32,7 @@ public class HuntTests
         using (var w = new World(StoredLogin))
         {
             UntilMap();
-            Marker(Cafe);
-            Assert.True(Until(() => Find("hongbao") != null));
+            HuntCafe();
             Assert.Equal("上虞咖啡馆", Constant.merchantName);
             Assert.Equal("5", Label("daojuCount/Label"));
             Shoot();
@@ -59,8 +60,7 @@ public class HuntTests
         using (new World(StoredLogin))
         {
             UntilMap();
-            Marker(Cafe);
-            Assert.True(Until(() => Find("hongbao") != null));
+            HuntCafe();
             RandomRedPacket spawner = Panel<RandomRedPacket>();
             var picked = Enumerable.Range(0, 40).Select(i => { spawner.CreateHongBao(); return Find("hongbao").GetComponent<GameHongBao>().redinfo.redSn; });
             Assert.Equal(new[] { "1001", "1002", "1003" }, picked.Distinct().OrderBy(s => s));
@@ -144,8 +144,7 @@ public class HuntTests
             Assert.True(Click("gamePanel/Anchor_topleft/cancelBtn"));
             Assert.True(Until(() => !Active<UIGamePanel>()));
 
-            Marker(Cafe);
-            Assert.True(Until(() => Find("hongbao") != null));
+            HuntCafe();
             Commands.Turn(180, 0);
             Assert.True(Until(() => Find("jiandou") != null));
             Commands.Aim(Find("hongbao"));
@@ -172,8 +171,7 @@ public class HuntTests
         using (var w = new World(StoredLogin))
         {
             UntilMap();
-            Marker(Cafe);
-            Assert.True(Until(() => Find("hongbao") != null));
+            HuntCafe();
             foreach (var p in w.Server.data.packets.Where(p => p.owner == "wx-union-0001")) p.state = 2;
             Shoot();
             Assert.True(Until(() => Tip == "亲,红包被别人抢走了", 10));

@@ -235,7 +235,7 @@ public class MerchantTests
             Assert.True(Click("merchantInfoBtn"));
             Assert.True(Click("InquireRedPacketBtn"));
             Assert.True(Until(() => Find("AllInquireRedPacketItem(Clone)") != null));
-            Assert.Single(Object.FindObjectsOfType<Transform>(), t => t.name == "AllInquireRedPacketItem(Clone)");
+            Assert.Equal(1, Rows("AllInquireRedPacketItem(Clone)"));
             Assert.Equal("5", Label("AllInquireRedPacketItem(Clone)/NotReceive"));
             Assert.Equal(Util.NewDateTime(1765700000000).ToString("yyyy-MM-dd HH:mm:ss"), Label("AllInquireRedPacketItem(Clone)/createTime"));
             Assert.True(Click("downPage"));
@@ -251,7 +251,7 @@ public class MerchantTests
             lock (EngineLoop.Printed) Assert.EndsWith("pageIndex:2 pageSize:1000", EngineLoop.Printed.Last(l => l.StartsWith("uniondid:")));
             Assert.True(Click("upPage"));
             Assert.True(Until(() => Find("AllInquireRedPacketItem(Clone)") != null));
-            Assert.Single(Object.FindObjectsOfType<Transform>(), t => t.name == "AllInquireRedPacketItem(Clone)");
+            Assert.Equal(1, Rows("AllInquireRedPacketItem(Clone)"));
 
             Type("inputRedSn/Label", "1002");
             Type("selectBtn/Label", "全部");

@@ -251,8 +251,6 @@ public class UserTests
         }
     }
 
-    static int Rows(string name) { return Object.FindObjectsOfType<Transform>().Count(t => t.name == name); }
-
     [Fact]
     public void MembersCommissionAndTheirListsCloseClean()
     {

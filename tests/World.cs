@@ -101,6 +101,8 @@ public sealed class World : IDisposable
     /// <summary>A button of the native map (Recivier_ClickBtn "name,count").</summary>
     public static void MapButton(string arg) { Stubs.Native.Send("RecivierManager", "Recivier_ClickBtn", arg); }
     public static bool Active<T>() where T : UnityEngine.Object { return Panel<T>() != null; }
+    /// <summary>How many active objects bear this name.</summary>
+    public static int Rows(string name) { return UnityEngine.Object.FindObjectsOfType<Transform>().Count(t => t.name == name); }
     public static bool Printed(string start) { lock (EngineLoop.Printed) return EngineLoop.Printed.Any(l => l.StartsWith(start)); }
     /// <summary>The log holds no exception from the client's code.</summary>
     public static void NoException() { Assert.False(Printed("Exception"), "an exception was logged"); }
