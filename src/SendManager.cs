@@ -130,6 +130,7 @@ public class SendManager {
         form.AddField("sign", sign);
         WWW www = new WWW(OfficialServerIP, form);
         yield return www;
+        UILoadingPanel.Init.Hide();
         if (www.error == null)
         {
             Debug.Log("返回数据:" + www.text);
@@ -139,7 +140,6 @@ public class SendManager {
             switch (id)
             {
                 case "100":
-                    UILoadingPanel.Init.Hide();
                     PlayerPrefs.SetString(Constant.loginSuccess, "true");
                     PlayerPrefs.SetString(Constant.userID, jsonData["serverId"].ToString());
                     if (UIManager.Instance.getStackCount() != 1)
@@ -247,6 +247,11 @@ public class SendManager {
             string msg = data["msg"].ToString();
             callback(id);
         }
+        else
+        {
+            Debug.Log("返回数据错误:" + www.error);
+            callback(www.error);
+        }
     }
     /// <summary>
     /// app支付获得prepayid appid money
@@ -313,8 +318,14 @@ public class SendManager {
                     }
                     break;
                 default:
+                    TipsManager.Instance().OnShowTips("网络出错，请稍候再试", 3f, -300f);
                     break;
             }
+        }
+        else
+        {
+            Debug.Log("返回数据错误:" + www.error);
+            TipsManager.Instance().OnShowTips(www.error, 3f, -300f);
         }
     }
     /// <summary>
@@ -402,7 +413,7 @@ public class SendManager {
         Debug.Log("applymerchant");
         string bytes = System.Convert.ToBase64String(merchantPic);
         byte[] requestBytes = System.Text.Encoding.UTF8.GetBytes(bytes);
-        string url = "http://203.0.113.10/uploadfile.aspx?city=" + merchantCity + "&name=" + merchantName + "&address=" + merchantAddress + "&contact=" + merchantContacts + "&phone=" + merchantTelphone + "&unionId=" + unionId + "&positionX=" + positionX + "&positionY=" + positionY;
+        string url = "http://203.0.113.10/uploadfile.aspx?city=" + Uri.EscapeDataString(merchantCity) + "&name=" + Uri.EscapeDataString(merchantName) + "&address=" + Uri.EscapeDataString(merchantAddress) + "&contact=" + Uri.EscapeDataString(merchantContacts) + "&phone=" + Uri.EscapeDataString(merchantTelphone) + "&unionId=" + unionId + "&positionX=" + positionX + "&positionY=" + positionY;
         Debug.Log("url:" + url);
         WWW www = new WWW(url, requestBytes);
         yield return www;
@@ -433,7 +444,7 @@ public class SendManager {
     {
         string bytes = System.Convert.ToBase64String(pic);
         byte[] requestBytes = System.Text.Encoding.UTF8.GetBytes(bytes);
-        string url = "http://server.example/GenerateReds.aspx?uniondId=" + uniondId + "&redCount=" + redCount + "&isRandom=" + isRandom.ToString() + "&money=" + money.ToString() + "&giveType=" + giveType + "&oneLie=" + oneLie + "&twoLie=" + twoLie + "&remark=" + remark + "&postionX=" + postionX + "&positionY=" + positionY + "&city=" + GameObject.FindObjectOfType<StartUp>().GetAddress() + "&name=" + name;
+        string url = "http://server.example/GenerateReds.aspx?uniondId=" + uniondId + "&redCount=" + redCount + "&isRandom=" + isRandom.ToString() + "&money=" + money.ToString() + "&giveType=" + giveType + "&oneLie=" + oneLie + "&twoLie=" + twoLie + "&remark=" + Uri.EscapeDataString(remark) + "&postionX=" + postionX + "&positionY=" + positionY + "&city=" + Uri.EscapeDataString(GameObject.FindObjectOfType<StartUp>().GetAddress()) + "&name=" + Uri.EscapeDataString(name);
         Debug.Log("url:" + url);
         WWW www = new WWW(url, requestBytes);
         yield return www;
@@ -523,7 +534,7 @@ public class SendManager {
         UILoadingPanel.Init.Show();
         string bytes = System.Convert.ToBase64String(pic);
         byte[] requestBytes = System.Text.Encoding.UTF8.GetBytes(bytes);
-        string url = "http://server.example/GenerateYouReds.aspx?" + "uniondId=" + uniondId + "&redCount=" + redCount + "&youName=" + youName + "&giveType=" + giveType + "&remark=" + remark + "&positionX=" + postionX + "&positionY=" + positionY + "&name=" + name + "&city=" + GameObject.FindObjectOfType<StartUp>().GetAddress();
+        string url = "http://server.example/GenerateYouReds.aspx?" + "uniondId=" + uniondId + "&redCount=" + redCount + "&youName=" + Uri.EscapeDataString(youName) + "&giveType=" + giveType + "&remark=" + Uri.EscapeDataString(remark) + "&positionX=" + postionX + "&positionY=" + positionY + "&name=" + Uri.EscapeDataString(name) + "&city=" + Uri.EscapeDataString(GameObject.FindObjectOfType<StartUp>().GetAddress());
         Debug.Log("url:" + url);
         WWW www = new WWW(url, requestBytes);
         yield return www;
@@ -558,7 +569,7 @@ public class SendManager {
         string bytes = System.Convert.ToBase64String(pic);
         byte[] requestBytes = System.Text.Encoding.UTF8.GetBytes(bytes);
         string url = "http://server.example/userred.aspx?" + "uniondId=" + uniondId + "&redCount=" + redCount + "&money=" + money + "&giveType=" + giveType
-            + "&remark=" + remark + "&positionX=" + positionX + "&positionY=" + positionY + "&city=" + city + "&name=" + userName;
+            + "&remark=" + Uri.EscapeDataString(remark) + "&positionX=" + positionX + "&positionY=" + positionY + "&city=" + Uri.EscapeDataString(city) + "&name=" + Uri.EscapeDataString(userName);
         Debug.Log("url:" + url);
         WWW www = new WWW(url, requestBytes);
         yield return www;

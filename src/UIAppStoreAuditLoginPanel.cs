@@ -163,7 +163,7 @@ public class UIAppStoreAuditLoginPanel : BasePanel
 			JsonData userDataJson = JsonMapper.ToObject(www.text);
 			string str_id = userDataJson["id"].ToString();
 			string str_msg = userDataJson["msg"].ToString();
-			if(userDataJson["code"] != null){
+			if(userDataJson.ContainsKey("code") && userDataJson["code"] != null){
 				str_SmsCode = userDataJson["code"].ToString();
 			}else{
 				Debug.Log("smsError:"+str_msg);

@@ -267,7 +267,7 @@ public class UIApplyMerchantPanel : BasePanel
             JsonData jsonData = JsonMapper.ToObject(www.text);
             string id = jsonData["id"].ToString();
             string msg = jsonData["msg"].ToString();
-            if (jsonData["code"] != null)
+            if (jsonData.ContainsKey("code") && jsonData["code"] != null)
             {
                 str_SmsCode = jsonData["code"].ToString();
             }

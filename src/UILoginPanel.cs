@@ -158,7 +158,7 @@ public class UILoginPanel : BasePanel
             string str_id = json["id"].ToString();
             string str_msg = json["msg"].ToString();
 
-            if (json["code"] != null)
+            if (json.ContainsKey("code") && json["code"] != null)
             {
                 str_SmsCode = json["code"].ToString();
             }

@@ -45,7 +45,7 @@ public class MerchantTests
             Send("submitBtn", "请上传营业执照");
             PickPhoto("applyMerchant/merchantPic", "applyMerchant/merchantPic");
             Send("submitBtn", "商家名称不能为空");
-            Type("merchantName/bg/Label", "上虞面馆");
+            Type("merchantName/bg/Label", "上虞面馆 & 茶室");
             Send("submitBtn", "商家地址不能为空");
             Type("merchantAddress/bg/Label", "人民西路8号");
             Type("merchantContacts/bg/Label", "赵六");
@@ -54,6 +54,8 @@ public class MerchantTests
             Send("sendCodeBtn", "请输入正确的手机号");
             Type("merchantTelphone/bg/Label", "13912345678");
             Send("sendCodeBtn", "短信发送成功，请注意查收");
+            Wait(61f);
+            Send("sendCodeBtn", "你获取验证码太频繁，请稍后再试");
             Send("submitBtn", "验证码不能为空");
             Type("telphoneCode/bg/Label", "1");
             Send("submitBtn", "验证码不正确");
@@ -61,7 +63,7 @@ public class MerchantTests
             Send("submitBtn", "提交成功");
 
             var m = w.Server.data.merchants.Single(x => x.unionId == "TEST_OPEN_ID");
-            Assert.Equal(new[] { "上虞面馆", "人民西路8号", "赵六", "13912345678", "30.0327", "120.8683" }, new[] { m.name, m.address, m.contact, m.phone, m.positionX, m.positionY });
+            Assert.Equal(new[] { "上虞面馆 & 茶室", "人民西路8号", "赵六", "13912345678", "30.0327", "120.8683" }, new[] { m.name, m.address, m.contact, m.phone, m.positionX, m.positionY });
             Assert.Equal(0, m.auditState);
             var photo = new Texture2D(2, 2);
             Assert.True(photo.LoadImage(w.Server.images["images.example/merchant/" + m.id + ".jpg"]));
@@ -127,7 +129,7 @@ public class MerchantTests
                 Type("redPacketCount/Label", count);
                 Send("sendBtn", tip);
             }
-            Type("leaveMessage/Label", "新年快乐");
+            Type("leaveMessage/Label", "新年快乐 & 好运");
             Assert.True(Click("sendBtn"));
             Assert.True(Until(() => Printed("WeixinPay")));
             Wait(1f);
@@ -139,7 +141,7 @@ public class MerchantTests
             var made = w.Server.data.packets.Where(p => p.owner == "TEST_OPEN_ID").ToList();
             Assert.Equal(3, made.Count);
             Assert.Equal(6.0, made.Sum(p => p.money), 3);
-            Assert.True(made.All(p => p.ownerType == 2 && p.remark == "新年快乐" && p.giveType == "0"));
+            Assert.True(made.All(p => p.ownerType == 2 && p.remark == "新年快乐 & 好运" && p.giveType == "0"));
             Assert.True(Until(() => Stubs.Activity.LastMap != null && Stubs.Activity.LastMap.Contains(",3,TEST_OPEN_ID,2,微信用户:")));
         }
     }
@@ -178,10 +180,10 @@ public class MerchantTests
                 Type("redPacketMoney/Label", money);
                 Send("sendBtn", tip);
             }
-            Type("leaveMessage/Label", "周年庆");
+            Type("leaveMessage/Label", "周年庆 & 抽奖");
             Stubs.Activity.PayNextOrder = true;
             Send("sendBtn", "发布成功");
-            var made = w.Server.data.packets.Where(p => p.remark == "周年庆").ToList();
+            var made = w.Server.data.packets.Where(p => p.remark == "周年庆 & 抽奖").ToList();
             Assert.Equal(4, made.Count);
             Assert.True(made.All(p => p.owner == "wx-union-0001" && p.ownerType == 1 && p.giveType == "2" && p.ownerName == "上虞咖啡馆"));
         }
@@ -206,12 +208,12 @@ public class MerchantTests
                 Type("UsageRules/Label", rules);
                 Send("sendBtn", tip);
             }
-            Type("UsageRules/Label", "限堂食");
+            Type("UsageRules/Label", "限堂食 & 外卖");
             Stubs.Activity.LastMap = null;
             Send("sendBtn", "发布成功");
             Assert.Equal(5, PlayerPrefs.GetInt(Constant.saveDayMerchantCouponCount));
             Assert.Equal(Convert.ToDateTime(Constant.networkDate).ToShortDateString(), PlayerPrefs.GetString(Constant.saveSendCoupon));
-            Assert.Equal(5, w.Server.data.packets.Count(p => p.instruction == "买一送一" && p.isMoney == 0 && p.remark == "限堂食"));
+            Assert.Equal(5, w.Server.data.packets.Count(p => p.instruction == "买一送一" && p.isMoney == 0 && p.remark == "限堂食 & 外卖"));
             Assert.True(Until(() => Stubs.Activity.LastMap != null && Stubs.Activity.LastMap.Contains(",8,wx-union-0001,1,上虞咖啡馆:")));
 
             MerchantHome();

@@ -40,6 +40,9 @@ public class StartTests
             w.Server.Stop();
             Assert.True(Until(() => Panel<UIReconnectPanel>() != null && Find("UIReconnectPanel(Clone)").transform.localScale == Vector3.one));
             Assert.Equal("login", UIReconnectPanel.sendMsg);
+            Panel<StartUp>().StartCoroutine(SendManager.SendLoginSuccess("wx-union-0001", "微信用户"));
+            Assert.True(Until(() => Tip == "服务器无法连接，请稍候再试"));
+            Assert.Null(Find("UILoadingPanel(Clone)"));
             w.Restart();
             Assert.True(Until(() => Constant.isStartServerSuccess));
             Assert.True(Click("sureBtn"));
@@ -97,6 +100,12 @@ public class StartTests
         using (var w = new World())
         {
             Assert.True(Until(() => Panel<UILoginPanel>() != null));
+            UILoginPanel login = Panel<UILoginPanel>();
+            login.StartCoroutine(login.GetSMSCode("13800001111"));
+            Assert.True(Until(() => Tip == "短信发送成功，请注意查收"));
+            login.StartCoroutine(login.GetSMSCode("13800001111"));
+            Assert.True(Until(() => Tip == "你获取验证码太频繁，请稍后再试"));
+            NoException();
             UIManager.Instance.PushPanel(UIPanelType.UIAppStoreAuditLoginPanel);
             Wait(0.1f);
             Type("telphone", "12345");

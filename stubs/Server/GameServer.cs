@@ -57,6 +57,7 @@ namespace Stubs.Server
         public readonly List<Order> orders = new List<Order>();
         public readonly List<string> claims = new List<string>();
         public readonly Dictionary<string, string> smsCodes = new Dictionary<string, string>();
+        readonly Dictionary<string, DateTime> smsSent = new Dictionary<string, DateTime>();
         public readonly Dictionary<string, byte[]> images = new Dictionary<string, byte[]>();
         readonly List<Stream> clients = new List<Stream>();
         public readonly List<string> received = new List<string>();
@@ -456,6 +457,9 @@ namespace Stubs.Server
                     {
                         string phone = D(q, "phone");
                         if (!Signed(q, "action=sendcode&phone=" + phone)) return Json("id", "101", "msg", "签名错误", "code", null);
+                        // As the SMS service does, one code a phone a minute; a limited request gets no code.
+                        if (smsSent.TryGetValue(phone, out DateTime sent) && DateTime.Now - sent < TimeSpan.FromMinutes(1)) return Json("id", "100", "msg", "触发业务流控");
+                        smsSent[phone] = DateTime.Now;
                         string code = new System.Random().Next(100000, 1000000).ToString();
                         smsCodes[phone] = code;
                         return Json("id", "100", "msg", "OK", "code", code);
