@@ -13,10 +13,10 @@ public class RandomRedPacket : MonoBehaviour
 		{
 				tran = GameObject.Find ("redpackage").transform;
 
-				// With no packets the method returns only while the bow is active; otherwise
-				// indexing [0] below throws on an empty list.
-				if (Constant._merchantRedPacketdInfo.Count == 0 && Camera.main.transform.Find ("gongjian").gameObject.activeSelf) {
-						TipsManager.Instance ().OnShowTips ("亲，没有找到商家红包哟!!!!!",5,0f);
+				// With no packets the method returns; the tip shows only while the bow is active.
+				if (Constant._merchantRedPacketdInfo.Count == 0) {
+						if (Camera.main.transform.Find ("gongjian").gameObject.activeSelf)
+								TipsManager.Instance ().OnShowTips ("亲，没有找到商家红包哟!!!!!",5,0f);
 						return;
 				}
 				

@@ -12,6 +12,7 @@ public class RedPacketItem : MonoBehaviour
 	private Recivier_GetUserReds _redPacketData;
     private UITexture QRCodeTex;
     private string shareMoneyTitle = string.Empty;
+    private bool isChanging;
 
 	public void SetData (Recivier_GetUserReds data)
 	{
@@ -80,6 +81,7 @@ public class RedPacketItem : MonoBehaviour
 		// Cash packets are redeemed through the server. Others show a QR code of the openID and
 		// redSn, to be scanned in person.
 		if (int.Parse (_redPacketData.isMoney) == 1) {
+			isChanging = true;
 			SendManager.SendServerData (DefineServerAction.ChangeRed, _redPacketData.redSn.ToString (), PlayerPrefs.GetString (Constant.weixinOpenID), string.Empty);
 
 		} else {
@@ -121,7 +123,7 @@ public class RedPacketItem : MonoBehaviour
 	{
 		WWW wwwPic = new WWW ("https://" + url);
 		yield return wwwPic;
-		if (wwwPic.isDone) {
+		if (wwwPic.isDone && Constant.lookPanel != null) {
 			if (string.IsNullOrEmpty (wwwPic.error)) {
 				Constant.lookPanel.transform.Find ("QrCodeBg/qrcode").GetComponent<UITexture> ().mainTexture = wwwPic.texture;
 				Constant.lookPanel.transform.Find ("QrCodeBg/Label").GetComponent<UILabel> ().text = "兑换码:" + _redPacketData.redSn;
@@ -146,15 +148,16 @@ public class RedPacketItem : MonoBehaviour
     }
 
     /// <summary>
-    /// Every row polls the shared flag, and the first row to see it clears it. The redemption is
-    /// therefore credited against that row's redSn, which float.Parse requires to be numeric.
+    /// Only the row whose exchange button sent the request takes the shared flag, and the
+    /// redemption is credited with that row's cash value.
     /// </summary>
     void Update ()
 	{
-		if (Constant.isChangeRedFinish) {
+		if (isChanging && Constant.isChangeRedFinish) {
+			isChanging = false;
 			Constant.isChangeRedFinish = false;
 			if (Constant.changeRedMsg.Equals ("兑换成功")) {
-				TDManager.instance.ReceiveMoney (float.Parse (_redPacketData.redSn));
+				TDManager.instance.ReceiveMoney (float.Parse (_redPacketData.redMoney));
 			}
             TipsManager.Instance ().OnShowTips (Constant.changeRedMsg, 3.0f, 0);
 		}

@@ -99,8 +99,8 @@ public class Test_AnimSeek : MonoBehaviour
                         TipsManager.Instance().OnShowTips("没有足够的道具，如何获取请点击帮助", 3f, -300);
                         return;
                     }
-                    Debug.Log("hit name:" + info.transform.parent.name);
-                    if (info.transform.parent.name.Equals("gongjian"))
+                    Debug.Log("hit name:" + (info.transform.parent != null ? info.transform.parent.name : info.transform.name));
+                    if (info.transform.parent != null && info.transform.parent.name.Equals("gongjian"))
                     {
                         isUpOK = true;
                         AudioSource.PlayClipAtPoint(Resources.Load<AudioClip>("Sounds/arrowUp"), Vector3.zero, 0.5f);

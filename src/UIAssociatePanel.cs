@@ -65,6 +65,7 @@ public class UIAssociatePanel : MonoBehaviour {
 	}
 
 	void HideLight(){
+		StopAllCoroutines();
 		for (int i = 0; i < transform.childCount; i++) {
 			transform.GetChild(i).gameObject.SetActive(false);
 		}

@@ -77,13 +77,14 @@ public class UIDetailCommissionByMerchantPanel : BasePanel
 	public override void OnExit ()
 	{
 		Debug.Log (gameObject.name + " OnExit");
+		CancelInvoke ("OnLoadData");
 		OnDestroyMember ();
 		this.gameObject.SetActive (false);
 	}
 
 	private void OnDestroyMember ()
 	{
-		for (int i = 0; i < Constant._getDetailCommissionByMerchant.Count; i++) {
+		for (int i = 0; i < parent.childCount; i++) {
 			Destroy (parent.GetChild (i).gameObject);
 		}
 	}

@@ -105,9 +105,9 @@ public class UIMainPanel : BasePanel {
         // method indexes it by a random number from 0 to 9. OnEnter starts that method after 2
         // seconds.
         InitRedPacketPosition();
-        // The first server check runs after one second. If the server is not connected yet,
+        // The server check runs each second from one second on. Until the server is connected,
         // SendServer starts the engine instead.
-        Invoke("SendServer",1f);
+        InvokeRepeating("SendServer",1f,1f);
 
         
 	

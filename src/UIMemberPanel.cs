@@ -68,13 +68,14 @@ public class UIMemberPanel : BasePanel
     public override void OnExit()
     {
         Debug.Log(gameObject.name + " OnExit");
+        CancelInvoke("OnLoadData");
         OnDestroyMember();
         gameObject.SetActive(false);
     }
 
     private void OnDestroyMember()
     {
-        for (int i = 0; i < Constant._getUserSubLevelList.Count; i++)
+        for (int i = 0; i < parent.childCount; i++)
         {
             Destroy(parent.GetChild(i).gameObject);
         }

@@ -123,8 +123,8 @@ public class UIMerchantCouponPanel : BasePanel
         if (!Constant.JudgmentSendCoupon())
         {
           int num2 = UnityEngine.PlayerPrefs.GetInt(Constant.saveDayMerchantCouponCount, 0);
-          // Only the total stored before this batch is compared against the limit.
-          if (num2 > 2000)
+          // The total with this batch is compared against the limit.
+          if (num2 + System.Int32.Parse(this.redPacketCount.text) > 2000)
           {
             TipsManager.Instance().OnShowTips("每天只能发2000张优惠券", 3f, -300f);
             return;

@@ -115,7 +115,7 @@ public class UIMerchantMoneyRedPacketPanel : BasePanel {
 			yield break;
 		}
 
-		if (leaveMessage.text.Length < 1) {
+		if (leaveMessage.GetComponent<UIInput> ().value.Length < 1) {
 			TipsManager.Instance ().OnShowTips ("请填写红包描述", 3f, -300);
 			yield break;
 		}

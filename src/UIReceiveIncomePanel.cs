@@ -85,13 +85,14 @@ public class UIReceiveIncomePanel : BasePanel
     public override void OnExit()
     {
         Debug.Log(gameObject.name + " OnExit");
+        CancelInvoke("OnLoadData");
         OnDestroyMerchant();
         gameObject.SetActive(false);
     }
 
     private void OnDestroyMerchant()
     {
-        for (int i = 0; i < Constant._getUserCommissionByMerchantList.Count; i++)
+        for (int i = 0; i < parent.childCount; i++)
         {
             Destroy(parent.GetChild(i).gameObject);
         }

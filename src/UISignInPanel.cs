@@ -93,7 +93,7 @@ public class UISignInPanel : BasePanel
             //判断是否为第一次签到
             if (PlayerPrefs.GetInt(Constant.signinDay) != 0)//不是第一次签到
             {
-                if (PlayerPrefs.GetInt(Constant.signinDay) == i)//如果已经签过到
+                if (PlayerPrefs.GetInt(Constant.signinDay) % 31 == i)//如果已经签过到
                 {
                     for (int j = 0; j <= i - 1; j++)//遍历0-当前签到天数的格子显示为已签到
                     {
@@ -177,7 +177,7 @@ public class UISignInPanel : BasePanel
     {
         HideJian(go);//隐藏箭
         //记录签到天数
-        int singinDay = PlayerPrefs.GetInt(Constant.signinDay, 0) + 1;
+        int singinDay = PlayerPrefs.GetInt(Constant.signinDay, 0) % 31 + 1;
         PlayerPrefs.SetInt(Constant.signinDay, singinDay);//签到天数
         Debug.Log("signinDay:" + singinDay);
         //记录本次签到时间

@@ -146,7 +146,7 @@ public class UIUserMemberPanel : BasePanel
                 else
                 {
                     threeMemberTotalCommsion.GetComponent<UILabel>().text =
-                        Constant._memberCommissionList[i].TotalMoeny;
+                        Constant._memberCommissionList[i].TotalMoeny + "元";
                 }
             }
             UILoadingPanel.Init.Hide();

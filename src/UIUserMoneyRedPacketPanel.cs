@@ -170,7 +170,7 @@ public class UIUserMoneyRedPacketPanel : BasePanel {
 		}
 
 		
-		if (leaveMessageLabel.text.Length < 1) {
+		if (leaveMessageLabel.GetComponent<UIInput> ().value.Length < 1) {
 			TipsManager.Instance().OnShowTips("请填写红包描述",3f,-300f);
 			yield break;
 		}

@@ -223,7 +223,6 @@ public class MerchantTests
             Type("redPacketName/Label", "买一送一");
             Type("redPacketCount/Label", "1996");
             Type("UsageRules/Label", "限堂食");
-            PlayerPrefs.SetInt(Constant.saveDayMerchantCouponCount, 2001);
             Send("sendBtn", "每天只能发2000张优惠券");
         }
     }

@@ -76,6 +76,19 @@ public class ScreenTests
     }
 
     [Fact]
+    public void MainPanelAsksForWinnersOnceTheServerComesUp()
+    {
+        using (var w = new World())
+        {
+            w.Server.Stop();
+            Push(UIPanelType.UIMainPanel);
+            Wait(2f);
+            w.Restart();
+            Assert.True(Until(() => Find("UserRedPacketInfo(Clone)") != null));
+        }
+    }
+
+    [Fact]
     public void PlainScreensOpenAndCloseByTheirButtons()
     {
         using (new World(StoredLogin))

@@ -108,6 +108,7 @@ public class UserTests
             Assert.True(Click("exchangeBtn"));
             Assert.True(Until(() => Tip == "兑换成功"));
             Assert.Equal(16.5, w.Server.data.users[0].balance);
+            Assert.True(Printed("TalkingData OnEvent 已领取现金红包和数量 " + LitJson.JsonMapper.ToJson(new System.Collections.Generic.Dictionary<string, object> { { "红包金额", 4f }, { "红包数量", 1 } })));
             Assert.True(Click("exchangeBtn"));
             Assert.True(Until(() => Tip == "兑换失败"));
             Assert.True(Click("UILookRedPacketInfoPanel(Clone)/closeBtn"));
@@ -154,7 +155,7 @@ public class UserTests
     }
 
     [Fact]
-    public void SignInGoesOnAfterYesterdayAndStartsAgainAfterAMissedDay()
+    public void SignInGoesOnAfterYesterdayAndStartsAgainAfterAMissedDayOrAFullMonth()
     {
         using (new World(w => { StoredLogin(w); SignIn(3, DateTime.Today.AddDays(-1)); }))
         {
@@ -172,6 +173,16 @@ public class UserTests
             Wait(0.1f);
             Assert.True(Open("1") && !Open("2") && !Open("6"));
             Assert.Equal("连续签到0天", Label("signinLabel"));
+        }
+        using (new World(w => { StoredLogin(w); SignIn(31, DateTime.Today.AddDays(-1)); }))
+        {
+            UserInfo();
+            Assert.True(Click("UIUserInfoPanel(Clone)/taskBtn"));
+            Wait(0.1f);
+            Assert.True(Open("1") && !Open("31"));
+            Assert.True(Click("UISignInPanel(Clone)/Scroll View/1"));
+            Assert.Equal("恭喜您本次签到获得1支箭，继续加油", Tip);
+            Assert.Equal("连续签到1天", Label("signinLabel"));
         }
     }
 
@@ -269,6 +280,11 @@ public class UserTests
             Assert.Equal("路人丙", Label("memberItem(Clone)/name"));
             Assert.Equal("未激活", Label("memberItem(Clone)/state"));
             Assert.True(Click("UIMemberPanel(Clone)/closeBtn"));
+            // Closed before its delayed load, the list throws nothing and leaves no rows behind.
+            Assert.True(Click("memberBtn"));
+            Assert.True(Click("twoMember"));
+            Assert.True(Click("UIMemberPanel(Clone)/closeBtn"));
+            Wait(2f);
             Assert.True(Click("memberBtn"));
             Assert.True(Click("twoMember"));
             Wait(2f);
@@ -277,6 +293,16 @@ public class UserTests
 
             for (int visit = 0; visit < 2; visit++)
             {
+                if (visit == 1)
+                {
+                    Assert.True(Click("memberBtn"));
+                    Assert.True(Click("receiveBtn"));
+                    Assert.True(Click("UIReceiveIncomePanel(Clone)/closeBtn"));
+                    UIManager.Instance.PushPanel(UIPanelType.UIDetailCommissionByMerchantPanel);
+                    Assert.True(Click("UIDetailCommissionByMerchantPanel(Clone)/closeBtn"));
+                    Wait(2f);
+                    Assert.False(Active<UIReceiveIncomePanel>() || Active<UIDetailCommissionByMerchantPanel>());
+                }
                 Assert.True(Click("memberBtn"));
                 Assert.True(Click("receiveBtn"));
                 Assert.True(Until(() => Find("merchantItem(Clone)") != null));
@@ -297,6 +323,7 @@ public class UserTests
             Assert.True(Until(() => Printed("ShareSDK share")));
             Assert.True(Click("ruleBtn"));
             Assert.True(Active<UIRulePanel>());
+            NoException();
         }
     }
 }

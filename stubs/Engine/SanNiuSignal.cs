@@ -25,7 +25,13 @@ namespace SanNiuSignal
 
     public static class TxStart
     {
-        public static ITxClient startClient(string ip, int port, AddressFamily family) { return new TxClient(); }
+        static readonly System.Collections.Generic.List<TxClient> clients = new System.Collections.Generic.List<TxClient>();
+        public static ITxClient startClient(string ip, int port, AddressFamily family) { var c = new TxClient(); lock (clients) clients.Add(c); return c; }
+        /// <summary>A fresh start of the player: every socket it opened is closed, with no events.</summary>
+        internal static void CloseAll()
+        {
+            lock (clients) { foreach (TxClient c in clients) c.Stop(); clients.Clear(); }
+        }
     }
 
     class TxClient : ITxClient
@@ -53,6 +59,7 @@ namespace SanNiuSignal
                 {
                     var c = new TcpClient();
                     c.Connect(s.serverHost, s.socketPort);
+                    if (closed) { c.Close(); return; }
                     tcp = c;
                     end = (IPEndPoint)c.Client.RemoteEndPoint;
                     connected = true;
@@ -79,9 +86,13 @@ namespace SanNiuSignal
         }
         public void CloseEngine()
         {
+            Stop();
+            EngineLoop.Post(() => EngineClose?.Invoke());
+        }
+        internal void Stop()
+        {
             closed = true;
             try { tcp?.Close(); } catch (Exception) { }
-            EngineLoop.Post(() => EngineClose?.Invoke());
         }
         public void sendMessage(string text)
         {
