@@ -323,10 +323,10 @@ public class Constant
 	public static string BgSound = bundleID + "BgSound";
 
 	public static string giveType = bundleID + "giveType";
-	private static string bundleID = "com.quavefen.redcity";
+	private const string bundleID = "com.quavefen.redcity";
 	public static string loginSuccess = bundleID + "LoginSuccess";
-	public static string TelPhone = bundleID + PlayerPrefs.GetString(weixinOpenID) + "telphone";
 	public static string weixinOpenID = bundleID + "weixinOpenID";
+	public static string TelPhone = bundleID + PlayerPrefs.GetString(weixinOpenID) + "telphone";
 	public static string nickName = bundleID + "nickname";
 	public static string userID = bundleID + PlayerPrefs.GetString(weixinOpenID) + "userid";
 	public static string headImageUrl = bundleID + "headImageUrl";

@@ -67,7 +67,8 @@ public class QRCodeManager : MonoBehaviour
 								} else {	//字符串格式错误
 										TipsManager.Instance ().OnShowTips ("商家信息错误", 3f, 0f);
 										startShowMessage = true;
-										textTemp = string.Empty;
+										// The wrong text stays the last one seen, so it is handled once while in view.
+										textTemp = text;
 								}
 								isShowing = false;
 						} else {

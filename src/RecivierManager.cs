@@ -81,6 +81,7 @@ public class RecivierManager : MonoBehaviour
                 if (Constant._merchantRedPacketdInfo[i].redSn.Equals(jd["redSN:"].ToString()))
                 {
                     Constant._merchantRedPacketdInfo.Remove(Constant._merchantRedPacketdInfo[i]);
+                    i--;
                     Debug.Log("del  redPacket:" + jd["redSN:"].ToString());
                 }
 
@@ -117,8 +118,8 @@ public class RecivierManager : MonoBehaviour
         string lat = strs[0];
 
         string lon = strs[1];
-        Constant.isLocationSuccess = true;
         string city = strs[2];
+        Constant.isLocationSuccess = true;
         Constant.currentLoaction = city;
 
         // TDManager starts with the city string only. The lat and lon strings are split out but

@@ -90,7 +90,7 @@ public class StartUp : MonoBehaviour
         yield return new WaitForSeconds(0f);
 
 
-        string url = " https://www.pgyer.com/apiv2/app/check";
+        string url = "https://www.pgyer.com/apiv2/app/check";
         WWWForm form = new WWWForm();
         form.AddField("appKey", "YOUR_PGYER_APP_KEY");
 
@@ -124,6 +124,10 @@ public class StartUp : MonoBehaviour
                 {
                     FindObjectOfType<StartUp>().OnLogin();
                 }
+            }
+            else
+            {
+                FindObjectOfType<StartUp>().OnLogin();
             }
         }
         else

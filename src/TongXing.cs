@@ -47,7 +47,7 @@ public class TongXing {
 
 
 	public static void OnDisable(){
-		TxClient.CloseEngine();
+		if (TxClient != null) TxClient.CloseEngine();
 		Debug.Log("456");
 	}
 

@@ -273,7 +273,9 @@ public class MerchantTests
             Assert.True(Click("exchangeBtn"));
             Assert.NotNull(Find("UIGamePanel(Clone)/scanCode"));
             Commands.Run("qr abc");
+            Commands.Run("qr abc");
             Assert.Equal("商家信息错误", Tip);
+            lock (EngineLoop.Printed) Assert.Single(EngineLoop.Printed, l => l == "got text: abc");
             Commands.Run("qr wx-union-0001,0902");
             Assert.Equal("扫码成功,正在兑换中..", Tip);
             Assert.True(Until(() => Panel<UITipsMerchantRedSN>() != null));

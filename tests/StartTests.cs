@@ -64,6 +64,8 @@ public class StartTests
             Assert.True(Click("cancelBtn"));
             Assert.True(Until(() => Panel<UILoginPanel>() != null && Panel<UIUpdatePanel>() == null));
         }
+        using (new World(w => w.Server.offeredVersion = ""))
+            Assert.True(Until(() => Panel<UILoginPanel>() != null));
     }
 
     [Fact]

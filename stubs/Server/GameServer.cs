@@ -371,6 +371,7 @@ namespace Stubs.Server
                 case "apiv2/app/check":
                     {
                         var d = new JsonData();
+                        if (string.IsNullOrEmpty(offeredVersion)) { d["code"] = 1; d["message"] = "no build offered"; return d.ToJson(); }
                         d["code"] = 0;
                         d["data"] = Obj("buildVersion", offeredVersion, "downloadURL", "http://download.example/redcity-" + offeredVersion + ".apk");
                         return d.ToJson();
