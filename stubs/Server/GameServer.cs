@@ -370,8 +370,8 @@ namespace Stubs.Server
                 case "cgi-bin/cgi_svrtime": return Now.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture);
                 case "apiv2/app/check":
                     {
+                        if (string.IsNullOrEmpty(offeredVersion)) return Json("code", 1, "message", "no build offered");
                         var d = new JsonData();
-                        if (string.IsNullOrEmpty(offeredVersion)) { d["code"] = 1; d["message"] = "no build offered"; return d.ToJson(); }
                         d["code"] = 0;
                         d["data"] = Obj("buildVersion", offeredVersion, "downloadURL", "http://download.example/redcity-" + offeredVersion + ".apk");
                         return d.ToJson();
@@ -459,8 +459,8 @@ namespace Stubs.Server
                         string phone = D(q, "phone");
                         if (!Signed(q, "action=sendcode&phone=" + phone)) return Json("id", "101", "msg", "签名错误", "code", null);
                         // As the SMS service does, one code a phone a minute; a limited request gets no code.
-                        if (smsSent.TryGetValue(phone, out DateTime sent) && DateTime.Now - sent < TimeSpan.FromMinutes(1)) return Json("id", "100", "msg", "触发业务流控");
-                        smsSent[phone] = DateTime.Now;
+                        if (smsSent.TryGetValue(phone, out DateTime sent) && Now - sent < TimeSpan.FromMinutes(1)) return Json("id", "100", "msg", "触发业务流控");
+                        smsSent[phone] = Now;
                         string code = new System.Random().Next(100000, 1000000).ToString();
                         smsCodes[phone] = code;
                         return Json("id", "100", "msg", "OK", "code", code);
