@@ -1,13 +1,9 @@
 public sealed class MessengerHelper : UnityEngine.MonoBehaviour
 {
-  public MessengerHelper()
-  {
-  }
-
   private void Awake()
   {
     // Survives scene loads so OnLevelWasLoaded below runs after every scene change.
-    UnityEngine.Object.DontDestroyOnLoad((UnityEngine.Object) this.gameObject);
+    UnityEngine.Object.DontDestroyOnLoad(this.gameObject);
   }
 
   public void OnLevelWasLoaded(int unused)

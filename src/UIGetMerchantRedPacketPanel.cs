@@ -2,14 +2,10 @@ public class UIGetMerchantRedPacketPanel : BasePanel
 {
   private UIScrollView redPacketScrollView;
 
-  public UIGetMerchantRedPacketPanel()
-  {
-  }
-
   private void Start()
   {
     this.redPacketScrollView = this.transform.Find("Scroll View").GetComponent<UIScrollView>();
-    UIEventListener.Get(this.transform.Find("closeBtn").gameObject).onClick = new UIEventListener.VoidDelegate(this.OnClickCloseBtn);
+    UIEventListener.Get(this.transform.Find("closeBtn").gameObject).onClick = this.OnClickCloseBtn;
   }
 
   private void Update()
@@ -23,7 +19,7 @@ public class UIGetMerchantRedPacketPanel : BasePanel
 
   public override void OnEnter()
   {
-    UnityEngine.Debug.Log((object) (this.gameObject.name + " OnEnter"));
+    UnityEngine.Debug.Log(this.gameObject.name + " OnEnter");
     this.gameObject.SetActive(true);
     this.StartCoroutine(this.getUserAllRedPacket());
   }
@@ -37,11 +33,10 @@ public class UIGetMerchantRedPacketPanel : BasePanel
     // and every old row is removed.
     while (i < this.redPacketScrollView.gameObject.transform.childCount)
     {
-      UnityEngine.Object.Destroy((UnityEngine.Object) this.redPacketScrollView.gameObject.transform.GetChild(i).gameObject);
-      int num = i + 1;
-      i = num;
+      UnityEngine.Object.Destroy(this.redPacketScrollView.gameObject.transform.GetChild(i).gameObject);
+      ++i;
     }
-    yield return (object) new UnityEngine.WaitForSeconds(1f);
+    yield return new UnityEngine.WaitForSeconds(1f);
     // The reply is not returned here. AddRedPacket polls for it instead.
     SendManager.SendServerData(DefineServerAction.GetUserReds, UnityEngine.PlayerPrefs.GetString(Constant.weixinOpenID), string.Empty, string.Empty);
     // Polls every 2 s, starting after 1 s, until AddRedPacket cancels it.
@@ -57,36 +52,36 @@ public class UIGetMerchantRedPacketPanel : BasePanel
     UILoadingPanel.Init.Hide();
     this.CancelInvoke("AddRedPacket");
     Constant.isLoadGetUserRedPacketFinish = false;
-    int index1 = 0;
-    for (int index2 = 0; index2 < Constant._GetUserRedPacket.Count; ++index2)
+    int row = 0;
+    for (int i = 0; i < Constant._GetUserRedPacket.Count; ++i)
     {
       // Both codes are compared as strings, so only the printed forms have to match.
-      if (Constant._GetUserRedPacket[index2].merchanCode.ToString().Equals(Constant.merchantCode.ToString()))
+      if (Constant._GetUserRedPacket[i].merchanCode.ToString().Equals(Constant.merchantCode.ToString()))
       {
         UnityEngine.GameObject gameObject = UnityEngine.Object.Instantiate<UnityEngine.GameObject>(UnityEngine.Resources.Load<UnityEngine.GameObject>("UIPanel/Game/MerchantRedPacketItem"));
         gameObject.transform.parent = this.redPacketScrollView.transform;
         // Rows are 60 units apart, starting at y = 140. The third matching packet sits at y = 20.
-        gameObject.transform.localPosition = new UnityEngine.Vector3(-137f, (float) (140 - index1 * 60), 0.0f);
+        gameObject.transform.localPosition = new UnityEngine.Vector3(-137f, 140 - row * 60, 0.0f);
         gameObject.transform.localScale = UnityEngine.Vector3.one;
-        gameObject.GetComponent<MerchantRedPacketItem>().SetData(Constant._GetUserRedPacket[index2]);
-        ++index1;
+        gameObject.GetComponent<MerchantRedPacketItem>().SetData(Constant._GetUserRedPacket[i]);
+        ++row;
       }
     }
   }
 
   public override void OnPause()
   {
-    UnityEngine.Debug.Log((object) (this.gameObject.name + " OnPause"));
+    UnityEngine.Debug.Log(this.gameObject.name + " OnPause");
   }
 
   public override void OnResume()
   {
-    UnityEngine.Debug.Log((object) (this.gameObject.name + " OnResume"));
+    UnityEngine.Debug.Log(this.gameObject.name + " OnResume");
   }
 
   public override void OnExit()
   {
-    UnityEngine.Debug.Log((object) (this.gameObject.name + " OnExit"));
+    UnityEngine.Debug.Log(this.gameObject.name + " OnExit");
     this.gameObject.SetActive(false);
   }
 }

@@ -16,10 +16,6 @@ public class UIMerchantCouponPanel : BasePanel
   private string picFilePath;
   private UnityEngine.Texture2D picTemp;
 
-  public UIMerchantCouponPanel()
-  {
-  }
-
   private void Start()
   {
     this.closeBtn = this.transform.Find("closeBtn").gameObject;
@@ -31,10 +27,10 @@ public class UIMerchantCouponPanel : BasePanel
     this.picTexture = this.transform.Find("picBtn").GetComponent<UITexture>();
     this.selectBtn = this.transform.Find("selectBtn").gameObject;
     this.selectAddress = this.selectBtn.transform.Find("Label").GetComponent<UILabel>();
-    UIEventListener.Get(this.selectBtn).onClick = new UIEventListener.VoidDelegate(this.OnClickBtn);
-    UIEventListener.Get(this.picTexture.gameObject).onClick = new UIEventListener.VoidDelegate(this.OnClickBtn);
-    UIEventListener.Get(this.sendBtn).onClick = new UIEventListener.VoidDelegate(this.OnClickBtn);
-    UIEventListener.Get(this.closeBtn).onClick = new UIEventListener.VoidDelegate(this.OnClickBtn);
+    UIEventListener.Get(this.selectBtn).onClick = this.OnClickBtn;
+    UIEventListener.Get(this.picTexture.gameObject).onClick = this.OnClickBtn;
+    UIEventListener.Get(this.sendBtn).onClick = this.OnClickBtn;
+    UIEventListener.Get(this.closeBtn).onClick = this.OnClickBtn;
   }
 
   public void SetSelectAddress(string address)
@@ -66,7 +62,7 @@ public class UIMerchantCouponPanel : BasePanel
       case "sendBtn":
         // The checks run in order. The first one that fails shows a tip and returns without saving
         // or sending anything.
-        if ((UnityEngine.Object) this.picTexture.mainTexture == (UnityEngine.Object) null)
+        if (this.picTexture.mainTexture == null)
         {
           TipsManager.Instance().OnShowTips("必须选择一张图片", 3f, -300f);
           return;
@@ -82,12 +78,12 @@ public class UIMerchantCouponPanel : BasePanel
           return;
         }
         // Int32.Parse throws on non-digit or out-of-range text. Accepted counts are 1 to 2000.
-        if (System.Int32.Parse(this.redPacketCount.text) < 1)
+        if (int.Parse(this.redPacketCount.text) < 1)
         {
           TipsManager.Instance().OnShowTips("红包数量不能为0", 3f, -300f);
           return;
         }
-        if (System.Int32.Parse(this.redPacketCount.text) > 2000)
+        if (int.Parse(this.redPacketCount.text) > 2000)
         {
           TipsManager.Instance().OnShowTips("红包数量不能大于2000", 3f, -300f);
           return;
@@ -110,36 +106,34 @@ public class UIMerchantCouponPanel : BasePanel
           return;
         }
         // The audience is sent as "0", "1" or "2". Any other label leaves it empty.
-        string str = string.Empty;
+        string giveType = string.Empty;
         if (this.sendObject.text.Equals("全部"))
-          str = "0";
+          giveType = "0";
         else if (this.sendObject.text.Equals("男生"))
-          str = "1";
+          giveType = "1";
         else if (this.sendObject.text.Equals("女生"))
-          str = "2";
-        byte[] numArray = Constant.compressionPic(this.picFilePath);
+          giveType = "2";
+        byte[] pic = Constant.compressionPic(this.picFilePath);
         // When JudgmentSendCoupon is false, this batch is added to the stored daily total. When it
         // is true, the total restarts at this batch's count.
         if (!Constant.JudgmentSendCoupon())
         {
-          int num2 = UnityEngine.PlayerPrefs.GetInt(Constant.saveDayMerchantCouponCount, 0);
+          int todayCount = UnityEngine.PlayerPrefs.GetInt(Constant.saveDayMerchantCouponCount, 0);
           // The total with this batch is compared against the limit.
-          if (num2 + System.Int32.Parse(this.redPacketCount.text) > 2000)
+          if (todayCount + int.Parse(this.redPacketCount.text) > 2000)
           {
             TipsManager.Instance().OnShowTips("每天只能发2000张优惠券", 3f, -300f);
             return;
           }
-          int num3 = System.Int32.Parse(this.redPacketCount.text);
           // The counter is saved before the send runs, whatever the send's outcome.
-          UnityEngine.PlayerPrefs.SetInt(Constant.saveDayMerchantCouponCount, num2 + num3);
+          UnityEngine.PlayerPrefs.SetInt(Constant.saveDayMerchantCouponCount, todayCount + int.Parse(this.redPacketCount.text));
         }
         else
         {
-          int num2 = System.Int32.Parse(this.redPacketCount.text);
-          UnityEngine.PlayerPrefs.SetInt(Constant.saveDayMerchantCouponCount, num2);
+          UnityEngine.PlayerPrefs.SetInt(Constant.saveDayMerchantCouponCount, int.Parse(this.redPacketCount.text));
         }
         // Needs at least one entry in _reviewPassMerchantList; it uses the first entry's name.
-        this.StartCoroutine(SendManager.SendMerchantCoupon(UnityEngine.PlayerPrefs.GetString(Constant.weixinOpenID), System.Int32.Parse(this.redPacketCount.text), this.redPacketName.text, str, this.usageRules.text, this.Latitude, this.Longitude, Constant._reviewPassMerchantList[0].merchantName, numArray));
+        this.StartCoroutine(SendManager.SendMerchantCoupon(UnityEngine.PlayerPrefs.GetString(Constant.weixinOpenID), int.Parse(this.redPacketCount.text), this.redPacketName.text, giveType, this.usageRules.text, this.Latitude, this.Longitude, Constant._reviewPassMerchantList[0].merchantName, pic));
         break;
     }
   }
@@ -151,9 +145,9 @@ public class UIMerchantCouponPanel : BasePanel
   {
     this.picFilePath = filePath;
     UnityEngine.WWW src = new UnityEngine.WWW("file://" + filePath);
-    yield return (object) src;
+    yield return src;
     if (src.error != null)
-      UnityEngine.Debug.LogError((object) ("加载本地贴图出错：" + filePath + "------" + src.error));
+      UnityEngine.Debug.LogError("加载本地贴图出错：" + filePath + "------" + src.error);
     else
     {
       this.picTexture.mainTexture = src.texture;
@@ -166,24 +160,24 @@ public class UIMerchantCouponPanel : BasePanel
 
   public override void OnEnter()
   {
-    UnityEngine.Debug.Log((object) (this.gameObject.name + " OnEnter"));
+    UnityEngine.Debug.Log(this.gameObject.name + " OnEnter");
     this.gameObject.SetActive(true);
     this.transform.DOPunchScale(UnityEngine.Vector3.one * 0.1f, 0.5f);
   }
 
   public override void OnPause()
   {
-    UnityEngine.Debug.Log((object) (this.gameObject.name + " OnPause"));
+    UnityEngine.Debug.Log(this.gameObject.name + " OnPause");
   }
 
   public override void OnResume()
   {
-    UnityEngine.Debug.Log((object) (this.gameObject.name + " OnResume"));
+    UnityEngine.Debug.Log(this.gameObject.name + " OnResume");
   }
 
   public override void OnExit()
   {
-    UnityEngine.Debug.Log((object) (this.gameObject.name + " OnExit"));
+    UnityEngine.Debug.Log(this.gameObject.name + " OnExit");
     this.gameObject.SetActive(false);
     // Clears the form so the next entry starts empty.
     this.CleanData();
@@ -196,7 +190,7 @@ public class UIMerchantCouponPanel : BasePanel
     this.usageRules.text = string.Empty;
     this.usageRules.GetComponent<UIInput>().value = string.Empty;
     // With no texture, the send check fails until a new picture is loaded.
-    this.picTexture.mainTexture = (UnityEngine.Texture) null;
+    this.picTexture.mainTexture = null;
     Constant.selectCoordinate = string.Empty;
     Constant.selectCoordinateAddress = string.Empty;
     this.selectAddress.text = "请选择投放地点";

@@ -9,16 +9,11 @@ public class UIPanelInfo : UnityEngine.ISerializationCallbackReceiver
   public string panelTypeString;
   public string path;
 
-  public UIPanelInfo()
-  {
-  }
-
   public void OnAfterDeserialize()
   {
     // panelTypeString must exactly match a UIPanelType name. Enum.Parse throws on null or on an
     // unknown name.
-    UIPanelType uiPanelType = (UIPanelType) System.Enum.Parse(typeof (UIPanelType), this.panelTypeString);
-    this.panelType = uiPanelType;
+    this.panelType = (UIPanelType) System.Enum.Parse(typeof (UIPanelType), this.panelTypeString);
   }
 
   public void OnBeforeSerialize()
