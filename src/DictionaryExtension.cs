@@ -7,7 +7,7 @@ public static class DictionaryExtension
     /// <summary>
     /// A null key still throws ArgumentNullException from TryGetValue.
     /// </summary>
-    public static Tvalue TayGet<Tkey, Tvalue>(this Dictionary<Tkey, Tvalue> dict, Tkey key)
+    public static Tvalue TryGet<Tkey, Tvalue>(this Dictionary<Tkey, Tvalue> dict, Tkey key)
     {
         Tvalue tv;
         // 如果获取失败，会返回默认值

@@ -62,10 +62,10 @@ public class UIManager
 
     private BasePanel GetPanel(UIPanelType panelType)
     {
-        BasePanel panel = panelDict.TayGet(panelType);
+        BasePanel panel = panelDict.TryGet(panelType);
         if (panel == null)
         {
-            string path = panelPathDict.TayGet(panelType);
+            string path = panelPathDict.TryGet(panelType);
             GameObject instPanel = Object.Instantiate(Resources.Load<GameObject>(path));
             instPanel.transform.SetParent(GameObject.Find("UI Root").transform, false);
             panel = instPanel.GetComponent<BasePanel>();
